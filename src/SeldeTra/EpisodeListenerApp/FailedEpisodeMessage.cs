@@ -1,0 +1,16 @@
+using System.Xml.Serialization;
+
+namespace SeldeTra.EpisodeListenerApp
+{
+	/// <summary>
+	/// Failure reasons as string constants. None marks no failure.
+	/// </summary>
+	public static class FailedEpisodeMessage
+	{
+		public const string None = "None";
+		public const string Serialize = "Serialize";
+		public const string Multiple = "Multiple";
+		public const string WaitDay ="WaitDay";
+		public const string NoMic = "NoMic";
+	}
+}

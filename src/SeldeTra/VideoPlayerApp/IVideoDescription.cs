@@ -1,0 +1,12 @@
+namespace SeldeTra.VideoPlayerApp
+{
+	/// <summary>
+	/// Text and thumbnail URL shown for a video.
+	/// </summary>
+	public interface IVideoDescription
+	{
+		string Title { get; }
+		string Description { get; }
+		string ThumbnailUrl { get; }
+	}
+}
