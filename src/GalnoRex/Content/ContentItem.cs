@@ -33,7 +33,8 @@ namespace GalnoRex.Content
 		game_event = 18,
 		reward_collection_skin = 19,
 		app_translation = 20,
-		tutorial_video = 21
+		tutorial_video = 21,
+		tutorial_dialogue = 22
 	}
 
 	/// <summary>

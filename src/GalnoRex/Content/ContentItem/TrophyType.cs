@@ -1,7 +1,9 @@
 using GalnoRex.Content;
 
-namespace GalnoRex.Content.ContentItem
+namespace GalnoRex.Content
 {
+	public static class ContentItem
+	{
 	/// <summary>
 	/// Enumeration for all trophy types
 	/// </summary>
@@ -25,5 +27,6 @@ namespace GalnoRex.Content.ContentItem
 		watch_episodes,
 		collect_daily_rewards,
 		upgrade_reward_collections
+	}
 	}
 }

@@ -1,0 +1,18 @@
+using GalnoRex;
+
+namespace Common.User
+{
+    /// <summary>
+    /// The signed-in player. The state is empty while nobody is signed in.
+    /// </summary>
+    public class Player
+    {
+        public Player()
+        {
+            PlayerState = new PlayerStateVO();
+        }
+
+        public PlayerStateVO PlayerState { get; set; }
+        public bool IsLoggedIn { get { return PlayerState.userName != null; } }
+    }
+}

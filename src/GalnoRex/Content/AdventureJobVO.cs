@@ -1,0 +1,7 @@
+namespace GalnoRex.Content
+{
+	public class AdventureJobVO : ContentItemVO
+	{
+		public int duration { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace GalnoRex.Content
+{
+	public class LocationItemVO : ContentItemVO
+	{
+		public string image { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace GalnoRex.Content
+{
+	public class TutorialVideoVO : ContentItemVO
+	{
+		public string url { get; set; }
+	}
+}

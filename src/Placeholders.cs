@@ -1,0 +1,22 @@
+// Namespaces the code imports but takes nothing from; each needs to exist for its using to compile.
+namespace Bolt.Utils { internal static class Placeholder { } }
+namespace LiquidLabs.Extensions { internal static class Placeholder { } }
+namespace Platform { internal static class Placeholder { } }
+namespace Platform.UI { internal static class Placeholder { } }
+namespace ForHire { internal static class Placeholder { } }
+namespace DialogueSystem { internal static class Placeholder { } }
+namespace Common.Moddable { internal static class Placeholder { } }
+namespace SeldeTra.StoryApp { internal static class Placeholder { } }
+namespace SeldeTra.MuffinMe { internal static class Placeholder { } }
+namespace CalvaVan.Content { internal static class Placeholder { } }
+namespace CalvaVan.Bindings { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.MapsApp { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.MapsApp.Pages { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.MapsApp.Popups { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.AdventureJobsApp { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.AdventureJobsApp.Pages { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.AdventureJobsApp.Popups { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.TopBar.Popups { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.VlogApp { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.SwordCollectionApp.Pages { internal static class Placeholder { } }
+namespace CalvaVan.SeldeTra.SwordCollectionApp.Specialisations { internal static class Placeholder { } }
