@@ -6,12 +6,22 @@ namespace HomeOverlay
 	/// Top bar of the phone overlay. Its inventory drops down with a section for each
 	/// InventoryState: the player's rank, the active job's info and its hint.
 	/// </summary>
-	public class TopBarView : MonoBehaviour
+	public class TopBarView : MonoBehaviour, IHomeOverlayElement
 	{
+		[SerializeField] private CanvasGroup _canvasGroup;
 		[SerializeField] private GameObject _inventory;
 		[SerializeField] private GameObject _rankSection;
 		[SerializeField] private GameObject _jobInfoSection;
 		[SerializeField] private GameObject _jobHintSection;
+
+		/// <summary>
+		/// Fades the bar with its canvas group rather than deactivating it, so a later command still finds it.
+		/// </summary>
+		public void SetVisible(bool visible)
+		{
+			_canvasGroup.alpha = visible ? 1f : 0f;
+			_canvasGroup.blocksRaycasts = visible;
+		}
 
 		/// <summary>
 		/// Opens the inventory with every section, or closes it.

@@ -50,6 +50,22 @@ namespace UnityEngine
 			finally { _inStep = false; }
 		}
 
+		/// <summary>Host-only: the device suspends (true) or resumes (false) the application; sends OnApplicationPause(bool) to live behaviours.</summary>
+		public static void SetApplicationPaused(bool paused)
+		{
+			foreach (var mb in _behaviours.ToArray())
+			{
+				if (!mb._live || mb._destroyed) continue;
+				for (var t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					var m = t.GetMethod("OnApplicationPause", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
+					if (m == null) continue;
+					try { m.Invoke(mb, new object[] { paused }); } catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+					break;
+				}
+			}
+		}
+
 		static void Send(int msg)
 		{
 			foreach (var mb in _behaviours.ToArray())

@@ -130,6 +130,18 @@ namespace UnityEngine
 			Engine._toDestroy.Add(obj);
 		}
 
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			var found = new List<T>();
+			foreach (var go in Engine._objects.ToArray())
+			{
+				if (go._destroyed || !go.activeInHierarchy) continue;
+				if (go is T g) found.Add(g);
+				foreach (var c in go.GetComponents<Component>()) if (c is T t && !(c is Behaviour b && !b.enabled)) found.Add(t);
+			}
+			return found.ToArray();
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = (target as GameObject) ?? (target as Component)?.gameObject;

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using CalvaVan.SeldeTra.SwordCollectionApp;
+using Common;
+using Common.Download;
+using GalnoRex;
+using SeldeTra;
+using SeldeTra.DailyRewardApp;
+using SeldeTra.ForHireApp;
+using SeldeTra.History;
+using SeldeTra.RewardsApp.RewardViews;
+using SeldeTra.ShopApp;
+using SeldeTra.TrophiesApp;
+using SeldeTra.TrophiesApp.Installers;
+using SeldeTra.Tutorial;
+using Stubs.Server;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Does Unity's part for one run of the game: the game server's stand-in on 127.0.0.1, the
+/// settings assets, the Main scene's service objects with blank placeholders, the project's
+/// installers in one container, and the frames.
+/// </summary>
+public sealed class GameHost : IDisposable
+{
+	public const string MainScene = "Main", OverlayScene = "HomeOverlay", CharacterMessageScene = "CharacterMessage";
+	public const string LoginScene = "Login", UpdateRequiredScene = "UpdateRequired";
+
+	public GameServer Server { get; }
+	public DiContainer Container { get; } = new DiContainer();
+	public AppSettings AppSettings { get; }
+	public BackendSettings BackendSettings { get; }
+	public AllSeldeTra AllApps { get; }
+	/// <summary>The apps by their AllSeldeTra name (LaunchApp, ShopApp, ...); each app's scene has the same name.</summary>
+	public Dictionary<string, SeldeTraettings> Apps { get; } = new Dictionary<string, SeldeTraettings>();
+	public GameObject Main { get; private set; }
+
+	public GameHost(GameServer server = null, int appVersion = 1)
+	{
+		Engine.Reset();
+		if (server == null)
+		{
+			server = new GameServer(GameServer.FreePort());
+			server.Start();
+		}
+		Server = server;
+		var fields = new List<(string, object)>();
+		foreach (var name in new[] { "LaunchApp", "ForHireApp", "SwordCollectionApp", "ContactsApp", "DailyRewardApp", "EpisodeListenerApp", "VideosApp", "MapsApp", "ShopApp", "TrophiesApp", "CommunityChallengeApp" })
+		{
+			Apps[name] = SceneBuilder.Asset<SeldeTraettings>(name, ("_label", name), ("_appScene", name), ("_showOverlay", name != "LaunchApp"));
+			fields.Add(("_" + char.ToLower(name[0]) + name.Substring(1), Apps[name]));
+		}
+		AllApps = SceneBuilder.Asset<AllSeldeTra>("AllSeldeTra", fields.ToArray());
+		AppSettings = SceneBuilder.Asset<AppSettings>("AppSettings", ("_startApp", Apps["LaunchApp"]), ("_dailyRewardApp", Apps["DailyRewardApp"]),
+			("_overlayScene", OverlayScene), ("_characterMessageScene", CharacterMessageScene), ("_suspendRefreshThreshold", 600f), ("_version", "1.0"));
+		BackendSettings = SceneBuilder.Asset<BackendSettings>("BackendSettings", ("_baseUrl", Server.BaseUrl), ("_appVersion", appVersion),
+			("_crashReportingId", "local"), ("_updateRequiredScene", UpdateRequiredScene), ("_loginScene", LoginScene));
+	}
+
+	/// <summary>
+	/// Builds the Main scene's objects, installs and initializes; the game then boots over the next
+	/// frames. beforeInitialize runs once the container is built, before AppController starts.
+	/// </summary>
+	public void Boot(Action beforeInitialize = null)
+	{
+		Main = new GameObject(MainScene);
+		Main.SetActive(false);
+		UnityEngine.Object.DontDestroyOnLoad(Main);
+		var installer = Main.AddComponent<AppInstaller>();
+		Main.AddComponent<AppPauseRelay>();
+		Main.AddComponent<FreeWheelController>();
+		SceneBuilder.Set(installer, "_appSettings", AppSettings);
+		SceneBuilder.Set(installer, "_backendSettings", BackendSettings);
+		SceneBuilder.Set(installer, "_allApps", AllApps);
+		SceneBuilder.Set(installer, "_coroutineProvider", Main.AddComponent<CoroutineProvider>());
+		SceneBuilder.Set(installer, "_adController", Main.AddComponent<AdController>());
+		SceneBuilder.Set(installer, "_soundManager", SceneBuilder.Build<SoundManager>(Main.transform));
+		SceneBuilder.Set(installer, "_notificationController", SceneBuilder.Build<NotificationController>(Main.transform));
+		SceneBuilder.Set(installer, "_dailyRewardRewardFactory", SceneBuilder.Build<DailyRewardRewardFactory>(Main.transform));
+		SceneBuilder.Build<TrophyMessageShower>(Main.transform);
+		// Prefabs stay inactive, as the factories clone them.
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		UnityEngine.Object.DontDestroyOnLoad(prefabs);
+		SceneBuilder.Set(installer, "_playerJobItemPrefab", SceneBuilder.Build<PlayerJobItemView>(prefabs.transform));
+		SceneBuilder.Set(installer, "_jobRewardPrefab", SceneBuilder.Build<JobRewardPrefab>(prefabs.transform));
+		SceneBuilder.Set(installer, "_swordSelectionItemPrefab", SceneBuilder.Build<SwordSelectionItem>(prefabs.transform));
+		SceneBuilder.Set(installer, "_chestRewardPrefab", SceneBuilder.Build<ChestRewardView>(prefabs.transform));
+		foreach (Transform child in Main.transform) child.gameObject.SetActive(true);
+
+		Container.Install(installer);
+		Container.Install(SceneBuilder.Asset<HistoryInstaller>("HistoryInstaller", ("_contactAppSettings", Apps["ContactsApp"]),
+			("_mapAppSettings", Apps["MapsApp"]), ("_swordsAppSettings", Apps["SwordCollectionApp"])));
+		Container.Install(ScriptableObject.CreateInstance<TutorialGlobalInstaller>());
+		Container.Install(ScriptableObject.CreateInstance<TrophyGlobalInstaller>());
+		Container.Install(ScriptableObject.CreateInstance<SwordCollectionGlobalInstaller>());
+		Container.InjectGameObject(Main);
+		Container.ResolveRoots();
+		Main.SetActive(true);
+		if (beforeInitialize != null) beforeInitialize();
+		Container.Initialize();
+	}
+
+	/// <summary>Steps frames until done holds; false if it still does not after maxFrames.</summary>
+	public bool StepUntil(Func<bool> done, int maxFrames = 600)
+	{
+		for (int i = 0; i < maxFrames; i++)
+		{
+			if (done()) return true;
+			Engine.Step();
+		}
+		return done();
+	}
+
+	public void Step(int frames = 1)
+	{
+		for (int i = 0; i < frames; i++) Engine.Step();
+	}
+
+	public T Resolve<T>() { return Container.Resolve<T>(); }
+
+	public void Dispose()
+	{
+		Container.Dispose();
+		Engine.Reset();
+		Server.Dispose();
+	}
+}
