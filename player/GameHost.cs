@@ -48,7 +48,7 @@ public sealed class GameHost : IDisposable
 		var fields = new List<(string, object)>();
 		foreach (var name in new[] { "LaunchApp", "ForHireApp", "SwordCollectionApp", "ContactsApp", "DailyRewardApp", "EpisodeListenerApp", "VideosApp", "MapsApp", "ShopApp", "TrophiesApp", "CommunityChallengeApp" })
 		{
-			Apps[name] = SceneBuilder.Asset<SeldeTraettings>(name, ("_label", name), ("_appScene", name), ("_showOverlay", name != "LaunchApp"));
+			Apps[name] = SceneBuilder.Asset<SeldeTraettings>(name, ("_label", "app_label_" + name.Substring(0, name.Length - 3).ToLower()), ("_appScene", name), ("_showOverlay", name != "LaunchApp"));
 			fields.Add(("_" + char.ToLower(name[0]) + name.Substring(1), Apps[name]));
 		}
 		AllApps = SceneBuilder.Asset<AllSeldeTra>("AllSeldeTra", fields.ToArray());

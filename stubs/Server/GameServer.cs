@@ -164,11 +164,12 @@ namespace Stubs.Server
 			{
 				var name = path.Substring(8);
 				string token = authorization != null && authorization.StartsWith("Bearer ") ? authorization.Substring(7) : null;
-				string userName;
-				Commands.Add(new ReceivedCommand { Name = name, Body = body, UserName = token != null && _sessions.TryGetValue(token, out userName) ? userName : null });
-				if (Commands.Last().UserName == null) throw new ServerError(401, "Not logged in");
+				string userName = null;
+				if (token != null) _sessions.TryGetValue(token, out userName);
+				Commands.Add(new ReceivedCommand { Name = name, Body = body, UserName = userName });
+				if (userName == null) throw new ServerError(401, "Not logged in");
 				var events = new List<object>();
-				Apply(Players[Commands.Last().UserName], name, body, events);
+				Apply(Players[userName], name, body, events);
 				return new { events };
 			}
 			throw new ServerError(404, "Not found: " + path);
