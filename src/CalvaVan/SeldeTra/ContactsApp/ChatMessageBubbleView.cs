@@ -23,10 +23,11 @@ namespace CalvaVan.SeldeTra.ContactsApp
 			SendTimeText.text = $"{message.Time:HH:mm}";
 			
 			// A CellSize of 0 means the bubble has not been measured yet. Once measured, the size
-			// is cached on the message, so later rebuilds skip this step.
+			// is cached on the message, so later rebuilds skip this step. The bubble is injected
+			// while still inactive, so the measuring runs on the (active) detail view.
 			if (message.CellSize == 0)
 			{
-				StartCoroutine(SetCellSize(detailView));
+				detailView.StartCoroutine(SetCellSize(detailView));
 			}
 		}
 
