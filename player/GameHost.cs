@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using CalvaVan.SeldeTra.SwordCollectionApp;
 using Common;
 using Common.Download;
 using GalnoRex;
+using GalnoRex.Content;
 using SeldeTra;
 using SeldeTra.DailyRewardApp;
 using SeldeTra.ForHireApp;
@@ -14,7 +16,9 @@ using SeldeTra.TrophiesApp;
 using SeldeTra.TrophiesApp.Installers;
 using SeldeTra.Tutorial;
 using Stubs.Server;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Zenject;
 
 /// <summary>
@@ -77,7 +81,7 @@ public sealed class GameHost : IDisposable
 		SceneBuilder.Set(installer, "_adController", Main.AddComponent<AdController>());
 		SceneBuilder.Set(installer, "_soundManager", SceneBuilder.Build<SoundManager>(Main.transform));
 		SceneBuilder.Set(installer, "_notificationController", SceneBuilder.Build<NotificationController>(Main.transform));
-		SceneBuilder.Set(installer, "_dailyRewardRewardFactory", SceneBuilder.Build<DailyRewardRewardFactory>(Main.transform));
+		SceneBuilder.Set(installer, "_dailyRewardRewardFactory", BuildRewardFactory());
 		SceneBuilder.Build<TrophyMessageShower>(Main.transform);
 		// Prefabs stay inactive, as the factories clone them.
 		var prefabs = new GameObject("Prefabs");
@@ -86,7 +90,7 @@ public sealed class GameHost : IDisposable
 		SceneBuilder.Set(installer, "_playerJobItemPrefab", SceneBuilder.Build<PlayerJobItemView>(prefabs.transform));
 		SceneBuilder.Set(installer, "_jobRewardPrefab", SceneBuilder.Build<JobRewardPrefab>(prefabs.transform));
 		SceneBuilder.Set(installer, "_swordSelectionItemPrefab", SceneBuilder.Build<SwordSelectionItem>(prefabs.transform));
-		SceneBuilder.Set(installer, "_chestRewardPrefab", SceneBuilder.Build<ChestRewardView>(prefabs.transform));
+		SceneBuilder.Set(installer, "_chestRewardPrefab", SceneBuilder.Set(SceneBuilder.Build<ChestRewardView>(prefabs.transform), "_levelSprites", new Sprite[3]));
 		foreach (Transform child in Main.transform) child.gameObject.SetActive(true);
 
 		Container.Install(installer);
@@ -100,6 +104,27 @@ public sealed class GameHost : IDisposable
 		Main.SetActive(true);
 		if (beforeInitialize != null) beforeInitialize();
 		Container.Initialize();
+	}
+
+	// The reward factory with a blank reward prefab (an amount text and an image) for every content type.
+	DailyRewardRewardFactory BuildRewardFactory()
+	{
+		var factory = SceneBuilder.Build<DailyRewardRewardFactory>(Main.transform);
+		var entryType = typeof(DailyRewardRewardFactory).GetNestedType("RewardPrefab", BindingFlags.NonPublic);
+		var types = (ContentType[])Enum.GetValues(typeof(ContentType));
+		var entries = Array.CreateInstance(entryType, types.Length);
+		for (int i = 0; i < types.Length; i++)
+		{
+			var prefab = new GameObject(types[i] + "Reward", typeof(RectTransform));
+			prefab.transform.SetParent(factory.transform, false);
+			new GameObject("Amount").AddComponent<TextMeshProUGUI>().transform.SetParent(prefab.transform, false);
+			new GameObject("Image").AddComponent<RawImage>().transform.SetParent(prefab.transform, false);
+			var entry = Activator.CreateInstance(entryType, true);
+			SceneBuilder.Set(entry, "ContentType", types[i]);
+			SceneBuilder.Set(entry, "Prefab", prefab);
+			entries.SetValue(entry, i);
+		}
+		return SceneBuilder.Set(factory, "_rewardPrefabs", entries);
 	}
 
 	/// <summary>Steps frames until done holds; false if it still does not after maxFrames.</summary>

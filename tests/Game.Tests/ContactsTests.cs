@@ -115,7 +115,6 @@ public class ContactsTests
 		Character viewed = null;
 		using (var host = Open(out var main, out _, h => h.Server.Content("character")[0]["related_videos"] = new JArray(401, 501)))
 		{
-			VideosTests.GiveRewardPrefabs(host);
 			host.Resolve<CharacterDetailsViewedSignal>().Event += c => viewed = c;
 			var vambre = Character(host, 1);
 			main.ShowContactDetails(vambre);

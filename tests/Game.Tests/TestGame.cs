@@ -14,15 +14,19 @@ public static class TestGame
 {
 	public const string UserName = "player1", Password = "secret1";
 
+	static Action<Scene, LoadSceneMode> _signIn;
+
 	public static GameHost Start(Action<GameHost> beforeInitialize = null)
 	{
 		var host = new GameHost();
-		SceneManager.sceneLoaded += (scene, mode) =>
+		SceneManager.sceneLoaded -= _signIn;
+		_signIn = (scene, mode) =>
 		{
 			if (scene.name != GameHost.LoginScene) return;
 			host.Resolve<TermsAndPrivacyController>().Accept();
 			host.Resolve<LoginController>().SignIn(UserName, Password).Done();
 		};
+		SceneManager.sceneLoaded += _signIn;
 		host.Boot(() => { if (beforeInitialize != null) beforeInitialize(host); });
 		SeldeTraettings launched = null;
 		host.Resolve<QuavaVioDidLaunchSignal>().Event += app => launched = app;

@@ -19,28 +19,6 @@ using Xunit;
 
 public class VideosTests
 {
-	// The Main scene's reward prefabs (a text and an image each) and chest sprites, which the host leaves blank.
-	internal static void GiveRewardPrefabs(GameHost host)
-	{
-		var factory = host.Resolve<DailyRewardRewardFactory>();
-		var entryType = typeof(DailyRewardRewardFactory).GetNestedType("RewardPrefab", BindingFlags.NonPublic);
-		var types = (ContentType[])Enum.GetValues(typeof(ContentType));
-		var entries = Array.CreateInstance(entryType, types.Length);
-		for (int i = 0; i < types.Length; i++)
-		{
-			var prefab = new GameObject(types[i] + "Reward", typeof(RectTransform));
-			prefab.transform.SetParent(factory.transform, false);
-			new GameObject("Amount").AddComponent<TextMeshProUGUI>().transform.SetParent(prefab.transform, false);
-			new GameObject("Image").AddComponent<RawImage>().transform.SetParent(prefab.transform, false);
-			var entry = Activator.CreateInstance(entryType, true);
-			entryType.GetField("ContentType").SetValue(entry, types[i]);
-			entryType.GetField("Prefab").SetValue(entry, prefab);
-			entries.SetValue(entry, i);
-		}
-		SceneBuilder.Set(factory, "_rewardPrefabs", entries);
-		SceneBuilder.Set(SceneBuilder.Get(host.Main.GetComponent<AppInstaller>(), "_chestRewardPrefab"), "_levelSprites", new Sprite[3]);
-	}
-
 	// The VideosApp scene's installer with its prefabs; the episode reward has three sword slots.
 	static GameHost Start()
 	{
@@ -52,7 +30,6 @@ public class VideosTests
 		var reward = (EpisodeReward)Get(installer, "_episodeReward");
 		SceneBuilder.Set(reward, "_swordImages", Enumerable.Range(0, 3).Select(i => SceneBuilder.Build<RawImage>(reward.transform)).ToArray());
 		host.Container.Install(installer);
-		GiveRewardPrefabs(host);
 		return host;
 	}
 
