@@ -43,6 +43,7 @@ public partial class CharacterMessageController
         }
 
         _showingPromise.Done();
+        var showingPromise = _showingPromise;
 
         // With nothing queued there is nothing to show, so the promise resolves at once.
         if (!_dialogues.Any())
@@ -50,7 +51,7 @@ public partial class CharacterMessageController
             Clear();
         }
 
-        return _showingPromise;
+        return showingPromise;
     }
 
     public void QueueDialogue(Dialogue dialogue)
