@@ -1,5 +1,7 @@
 using System.Threading;
+using System.Collections.Generic;
 using Common.Content;
+using Common.RewardOverlay;
 using SeldeTra.Tutorial;
 using GalnoRex.Content;
 using TMPro;
@@ -95,6 +97,37 @@ public class DialogueTests
 			Tap(host);
 			host.Step(3);
 			Assert.False(SceneManager.GetSceneByName(GameHost.CharacterMessageScene).isLoaded);
+		}
+	}
+
+	[Fact]
+	public void QueueMessage_ShowsAfterTheRewardOverlayCloses_ThenTheRestInOrder_SkippingInvalidated()
+	{
+		using (var host = Start())
+		{
+			var notifications = host.Resolve<NotificationController>();
+			var rewards = host.Resolve<RewardController>();
+			var text = (TMP_Text)SceneBuilder.Get(notifications, "_messageText");
+			var panel = ((RectTransform)SceneBuilder.Get(notifications, "_messageTransform")).gameObject;
+
+			rewards.OverlayOpened();
+			notifications.QueueMessage("First", 1f);
+			host.Step(5);
+			Assert.NotEqual("First", text.text);
+			Assert.True(panel.activeSelf);
+			rewards.OverlayClosed();
+			Assert.Equal("First", text.text);
+
+			notifications.QueueMessage("Second", 1f);
+			notifications.QueueMessage("Third", 1f).Invalidate();
+			notifications.QueueMessage("Fourth", 1f);
+			var shown = new List<string> { text.text };
+			Assert.True(host.StepUntil(() =>
+			{
+				if (shown[shown.Count - 1] != text.text) shown.Add(text.text);
+				return !panel.activeSelf;
+			}, 1200));
+			Assert.Equal(new[] { "First", "Second", "Fourth" }, shown);
 		}
 	}
 }
