@@ -76,9 +76,12 @@ public sealed class GameHost : IDisposable
 		SceneBuilder.Set(installer, "_coroutineProvider", Main.AddComponent<CoroutineProvider>());
 		SceneBuilder.Set(installer, "_adController", Main.AddComponent<AdController>());
 		SceneBuilder.Set(installer, "_soundManager", SceneBuilder.Build<SoundManager>(Main.transform));
-		SceneBuilder.Set(installer, "_notificationController", SceneBuilder.Build<NotificationController>(Main.transform));
+		var notifications = SceneBuilder.Build<NotificationController>(Main.transform);
+		SceneBuilder.Set(installer, "_notificationController", notifications);
 		SceneBuilder.Set(installer, "_dailyRewardRewardFactory", SceneBuilder.Build<DailyRewardRewardFactory>(Main.transform));
-		SceneBuilder.Build<TrophyMessageShower>(Main.transform);
+		var shower = new GameObject("TrophyMessageShower", typeof(RectTransform));
+		shower.transform.SetParent(Main.transform, false);
+		SceneBuilder.Set(shower.AddComponent<TrophyMessageShower>(), "_notificationController", notifications);
 		// Prefabs stay inactive, as the factories clone them.
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);

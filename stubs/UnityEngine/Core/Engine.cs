@@ -24,16 +24,10 @@ namespace UnityEngine
 			try
 			{
 				Time.Advance(deltaTime);
+				// Behaviours awake before this frame start before a scene requested meanwhile loads; its own start after.
+				RunStarts();
 				SceneManager.Tick();
-				while (_toStart.Count > 0)
-				{
-					var mb = _toStart[0];
-					_toStart.RemoveAt(0);
-					mb._startQueued = false;
-					if (mb._destroyed || mb._started || !mb._live) continue;
-					mb._started = true;
-					if (Messages.Call(mb, Messages.Start) is IEnumerator e) mb.StartCoroutine(e);
-				}
+				RunStarts();
 				Send(Messages.Update);
 				RunCoroutines(false);
 				Raise(Updated);
@@ -63,6 +57,19 @@ namespace UnityEngine
 					try { m.Invoke(mb, new object[] { paused }); } catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
 					break;
 				}
+			}
+		}
+
+		static void RunStarts()
+		{
+			while (_toStart.Count > 0)
+			{
+				var mb = _toStart[0];
+				_toStart.RemoveAt(0);
+				mb._startQueued = false;
+				if (mb._destroyed || mb._started || !mb._live) continue;
+				mb._started = true;
+				if (Messages.Call(mb, Messages.Start) is IEnumerator e) mb.StartCoroutine(e);
 			}
 		}
 
