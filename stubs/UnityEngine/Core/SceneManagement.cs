@@ -124,6 +124,7 @@ namespace UnityEngine.SceneManagement
 			_pending.Clear();
 			_scenes.Add(_active = new SceneData { Name = "Default" });
 			_loading = null;
+			sceneLoaded = null;
 		}
 	}
 }
