@@ -80,9 +80,10 @@ public sealed class GameHost : IDisposable
 		SceneBuilder.Set(installer, "_coroutineProvider", Main.AddComponent<CoroutineProvider>());
 		SceneBuilder.Set(installer, "_adController", Main.AddComponent<AdController>());
 		SceneBuilder.Set(installer, "_soundManager", SceneBuilder.Build<SoundManager>(Main.transform));
-		SceneBuilder.Set(installer, "_notificationController", SceneBuilder.Build<NotificationController>(Main.transform));
+		var notifications = SceneBuilder.Build<NotificationController>(Main.transform);
+		SceneBuilder.Set(installer, "_notificationController", notifications);
 		SceneBuilder.Set(installer, "_dailyRewardRewardFactory", BuildRewardFactory());
-		SceneBuilder.Build<TrophyMessageShower>(Main.transform);
+		SceneBuilder.Set(SceneBuilder.Build<TrophyMessageShower>(Main.transform, 0), "_notificationController", notifications);
 		// Prefabs stay inactive, as the factories clone them.
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
