@@ -14,8 +14,8 @@ namespace SeldeTra.ForHireApp
 
         public void SetTimeState(float seconds)
         {
-            // A negative duration shows as zero.
-            var time = TimeSpan.FromSeconds(Mathf.Max(0f, seconds));
+            // A negative duration shows as zero; rounded, as the float cut of a duration lands just below whole seconds.
+            var time = TimeSpan.FromSeconds(Mathf.Round(Mathf.Max(0f, seconds)));
             _timeText.text = string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
         }
     }
