@@ -55,9 +55,8 @@ public class ForHireTests
 		}
 		SceneBuilder.Set(host.Resolve<DailyRewardRewardFactory>(), "_rewardPrefabs", prefabs);
 
-		// The board: its pages under their groups, the tab's button; bound, as the views take it.
+		// The board: its pages under their groups; bound, as the views take it.
 		var board = SceneBuilder.Build<ForHireMainView>(null, 2);
-		F<Component>(board, "_adventureJobButton").gameObject.AddComponent<Button>();
 		foreach (var page in new[] { "_playerJobListPage", "_adventureJobListPage", "_swordSelectionPage", "_stopJobOverlayPage", "_shortenJobOverlayPage" })
 			F<Component>(board, page).transform.SetParent(F<Component>(board, page.Contains("List") ? "_pageGroup" : "_overlayPageGroup").transform, false);
 		host.Container.BindInstance(board);
@@ -273,8 +272,8 @@ public class ForHireTests
 			board.HideJobOverlay();
 			Assert.Equal(1, runs);
 
-			var header = SceneBuilder.Build<SwordSelectLocalizeHeader>().gameObject.AddComponent<TextMeshProUGUI>();
-			Assert.Equal("Choose <#959B2FFF><size=+16>two</size></color> Magiswords", Show(host, header).text);
+			var header = Show(host, SceneBuilder.Build<SwordSelectLocalizeHeader>()).GetComponent<TMP_Text>();
+			Assert.Equal("Choose <#959B2FFF><size=+16>two</size></color> Magiswords", header.text);
 		}
 	}
 

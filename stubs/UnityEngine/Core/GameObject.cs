@@ -73,6 +73,8 @@ namespace UnityEngine
 				old._destroyed = true;
 				return rt;
 			}
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
