@@ -170,7 +170,7 @@ public class LoginTests
 		using (var host = TestGame.Start())
 		{
 			var controller = SceneBuilder.Build<ErrorPageController>(null, 1);
-			var group = controller.gameObject.AddComponent<PageGroup>();
+			var group = controller.GetComponent<PageGroup>();
 			var start = new GameObject("start").AddComponent<Page>();
 			start.transform.SetParent(group.transform, false);
 			SceneBuilder.Set(group, "_startPage", start);

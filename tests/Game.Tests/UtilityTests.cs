@@ -221,7 +221,7 @@ public class UtilityTests : IDisposable
 		Assert.Equal(new Vector3(Time.time, Time.time, 1f), pulse.transform.localScale);
 
 		var zoom = SceneBuilder.Build<ScrollSpeedZoom>();
-		var scroll = zoom.gameObject.AddComponent<ScrollRect>();
+		var scroll = zoom.GetComponent<ScrollRect>();
 		SceneBuilder.Set(zoom, "_zoomCurve", AnimationCurve.Linear(0, 1, 1000, 0.5f));
 		var content = (RectTransform)SceneBuilder.Get(zoom, "_scaleContent");
 		Live(zoom);
@@ -242,7 +242,7 @@ public class UtilityTests : IDisposable
 		Assert.True(once == null);
 
 		var toggle = SceneBuilder.Build<SpriteSwapToggle>();
-		var image = toggle.gameObject.AddComponent<Image>();
+		var image = toggle.GetComponent<Image>();
 		Sprite off = new Sprite(), on = new Sprite();
 		SceneBuilder.Set(toggle, "_defaultSprite", off);
 		SceneBuilder.Set(toggle, "_selectedSprite", on);
