@@ -38,15 +38,23 @@ namespace CalvaVan.SeldeTra.SwordCollectionApp
 		private SwordRepository _swordRepository;
 		private AllSwordsPageViewedSignal.Trigger _allSwordsPageViewedTrigger;
 		private MySwordsPageViewedSignal.Trigger _mySwordsPageViewedTrigger;
+		private QuavaVioDidLaunchWithArgsSignal _didLaunchWithArgsSignal;
 		
 		[Inject]
-		private void Construct(MySwordsPageViewedSignal.Trigger mySwordsPageViewedTrigger, AllSwordsPageViewedSignal.Trigger allSwordsPageViewedTrigger, PlayerController playerController, SwordRepository swordRepository)
+		private void Construct(MySwordsPageViewedSignal.Trigger mySwordsPageViewedTrigger, AllSwordsPageViewedSignal.Trigger allSwordsPageViewedTrigger, PlayerController playerController, SwordRepository swordRepository, QuavaVioDidLaunchWithArgsSignal didLaunchWithArgsSignal)
 		{
+			_didLaunchWithArgsSignal = didLaunchWithArgsSignal;
+			_didLaunchWithArgsSignal.Event += OnLoadedAppWithArgs;
 			_playerController = playerController;
 			_swordRepository = swordRepository;
 
 			_allSwordsPageViewedTrigger = allSwordsPageViewedTrigger;
 			_mySwordsPageViewedTrigger = mySwordsPageViewedTrigger;
+		}
+
+		private void OnDestroy()
+		{
+			_didLaunchWithArgsSignal.Event -= OnLoadedAppWithArgs;
 		}
 
 		/// <summary>

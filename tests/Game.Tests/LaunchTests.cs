@@ -1,0 +1,204 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using CalvaVan.SeldeTra.SwordCollectionApp;
+using CalvaVan.UI;
+using Common.Content;
+using Common.Download;
+using Common.Repositories;
+using Common.Signals;
+using HomeOverlay;
+using SeldeTra;
+using SeldeTra.ContactsApp;
+using SeldeTra.ForHireApp;
+using SeldeTra.History;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+public class LaunchTests
+{
+	/// <summary>Hands each loaded scene's name to the host's part, as long as it is not disposed.</summary>
+	sealed class OnScene : IDisposable
+	{
+		readonly Action<Scene, LoadSceneMode> _handler;
+		public OnScene(Action<string> loaded)
+		{
+			_handler = (scene, mode) => loaded(scene.name);
+			SceneManager.sceneLoaded += _handler;
+		}
+		public OnScene(string name, Action build) : this(n => { if (n == name) build(); }) { }
+		public void Dispose() { SceneManager.sceneLoaded -= _handler; }
+	}
+
+	/// <summary>An app scene: its installer (prefabs as blank placeholders) installed, its main view injected and started.</summary>
+	static T BuildApp<T>(GameHost host, MonoInstaller installer) where T : Component
+	{
+		host.Container.Install(installer);
+		var view = (T)SceneBuilder.Get(installer, "_mainView");
+		view.transform.SetParent(null, false);
+		host.Container.InjectGameObject(view.gameObject);
+		view.gameObject.SetActive(true);
+		return view;
+	}
+
+	static List<string> RecordLaunches(GameHost host)
+	{
+		var log = new List<string>();
+		host.Resolve<QuavaVioWillLaunchSignal>().Event += app => log.Add("will " + app.name);
+		host.Resolve<QuavaVioDidLaunchSignal>().Event += app => log.Add("did " + app.name);
+		host.Resolve<QuavaVioDidLaunchWithArgsSignal>().Event += args => log.Add("args " + args);
+		return log;
+	}
+
+	static void Launch(GameHost host, string app, QuavaVioLaunchArgs args = null)
+	{
+		host.Resolve<LaunchAppCommand>().Execute(host.Apps[app], args);
+		Assert.True(host.StepUntil(() => SceneManager.GetActiveScene().name == app && host.Resolve<AppController>().CurrentApp == host.Apps[app]));
+		host.Step(2);
+	}
+
+	[Fact]
+	public void LaunchAppCommand_SwapsTheAppScene_KeepsTheOverlay_SetsItsVisibility_AndFiresTheSignals()
+	{
+		TopBarView topBar = null;
+		using (new OnScene(GameHost.OverlayScene, () => (topBar = SceneBuilder.Build<TopBarView>()).gameObject.SetActive(true)))
+		using (var host = TestGame.Start())
+		{
+			var canvas = (CanvasGroup)SceneBuilder.Get(topBar, "_canvasGroup");
+			var log = RecordLaunches(host);
+			var history = host.Resolve<HistoryController>();
+			Assert.False(history.HasHistory());
+
+			Launch(host, "ShopApp", new SwordAppLaunchArgs(101));
+			Assert.Equal(new[] { "will ShopApp", "did ShopApp", "args sword 101" }, log);
+			Assert.True(history.HasHistory());
+			Assert.False(SceneManager.GetSceneByName("LaunchApp").isLoaded);
+			Assert.True(topBar != null, "the overlay scene was reloaded");
+			Assert.Equal(1f, canvas.alpha);
+
+			log.Clear();
+			Launch(host, "ShopApp");
+			Assert.Equal(new[] { "args " }, log);
+
+			log.Clear();
+			Launch(host, "LaunchApp");
+			Assert.Equal(new[] { "will LaunchApp", "did LaunchApp", "args " }, log);
+			Assert.Equal(0f, canvas.alpha);
+			Assert.False(canvas.blocksRaycasts);
+			Assert.Equal(new[] { GameHost.OverlayScene, "LaunchApp" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).OrderBy(n => n != GameHost.OverlayScene));
+		}
+	}
+
+	[Fact]
+	public void History_KeepsTenBackAndThreeForward_ANewLaunchDropsForward_AndTheStartAppClearsIt()
+	{
+		using (var host = TestGame.Start())
+		{
+			var history = host.Resolve<HistoryController>();
+			int updates = 0;
+			host.Resolve<HistoryUpdatedSignal>().Event += () => updates++;
+			var log = RecordLaunches(host);
+			Launch(host, "SwordCollectionApp", new SwordAppLaunchArgs(1));
+			// Relaunches of the current app are history entries too; each only hands on its args.
+			for (uint i = 2; i <= 12; i++) host.Resolve<LaunchAppCommand>().Execute(host.Apps["SwordCollectionApp"], new SwordAppLaunchArgs(i));
+			Assert.Equal(12, updates);
+
+			log.Clear();
+			for (int i = 0; i < 11; i++) history.GoBack();
+			for (int i = 0; i < 4; i++) history.GoForward();
+			// Back: entries 11 to 2 (the start app and entry 1 fell off); forward: the last three left.
+			Assert.Equal(new uint[] { 11, 10, 9, 8, 7, 6, 5, 4, 3, 2, 3, 4, 5 }.Select(i => "args sword " + i), log);
+			Assert.Equal(12 + 13, updates);
+
+			log.Clear();
+			history.GoBack();
+			host.Resolve<LaunchAppCommand>().Execute(host.Apps["SwordCollectionApp"], new SwordAppLaunchArgs(99));
+			history.GoForward();
+			Assert.Equal(new[] { "args sword 4", "args sword 99" }, log);
+
+			host.Resolve<AppController>().LaunchStartQuavaVio();
+			Assert.True(host.StepUntil(() => host.Resolve<AppController>().CurrentApp == host.Apps["LaunchApp"]));
+			Assert.False(history.HasHistory());
+			Assert.Equal(12 + 13 + 2 + 2, updates);
+		}
+	}
+
+	static Page CurrentPage(MonoBehaviour view) { return ((PageGroup)SceneBuilder.Get(view, "_pageGroup")).CurrentPage; }
+
+	// Each app scene would have its own container; here one app's installer goes into the game's, so one app a test.
+	[Fact]
+	public void ShowSwordDetails_LaunchesTheSwordApp_WhichShowsThatSwordsDetailPage()
+	{
+		GameHost host = null;
+		SwordCollectionMainView view = null;
+		using (new OnScene("SwordCollectionApp", () => view = BuildApp<SwordCollectionMainView>(host, SceneBuilder.Build<SwordCollectionInstaller>(null, 3))))
+		using (host = TestGame.Start())
+		{
+			var log = RecordLaunches(host);
+			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(101));
+			Assert.True(host.StepUntil(() => log.Contains("args sword 101")));
+			Assert.Same(SceneBuilder.Get(view, "_swordDetailPage"), CurrentPage(view));
+			Assert.Equal("Fire Sword", ((TMPro.TMP_Text)SceneBuilder.Get(SceneBuilder.Get(view, "_swordDetailView"), "_swordName")).text);
+		}
+	}
+
+	[Fact]
+	public void ShowCharacterDetails_WaitsForTheTutorialJob_ThenTheContactsAppShowsThatCharacter_AndShowMapLocationLaunchesTheMap()
+	{
+		GameHost host = null;
+		ContactsMainView view = null;
+		using (new OnScene("ContactsApp", () => view = BuildApp<ContactsMainView>(host, SceneBuilder.Build<ContactsAppInstaller>(null, 3))))
+		using (host = TestGame.Start())
+		{
+			var log = RecordLaunches(host);
+			var character = host.Resolve<CharacterRepository>().GetCharacterById(2);
+			host.Resolve<ShowCharacterDetailsCommand>().Execute(character);
+			host.Step(5);
+			Assert.Empty(log);
+			host.Resolve<PlayerJobController>().CompleteJob(host.Resolve<PlayerJobRepository>().TutorialJob).Done();
+			Assert.True(host.StepUntil(() => host.Resolve<SeldeTra.Tutorial.TutorialController>().HasCompletedTutorialJob));
+			host.Resolve<ShowCharacterDetailsCommand>().Execute(character);
+			Assert.True(host.StepUntil(() => log.Contains("args character 2")));
+			Assert.Same(SceneBuilder.Get(view, "_contactDetailPage"), CurrentPage(view));
+
+			host.Resolve<ShowMapLocationCommand>().Execute(host.Resolve<MapLocationRepository>().GetAllLocations().First(l => l.Id == 601));
+			Assert.True(host.StepUntil(() => log.Contains("args map location 601")));
+			Assert.Equal(host.Apps["MapsApp"], host.Resolve<AppController>().CurrentApp);
+		}
+	}
+
+	[Fact]
+	public void Resume_AfterTheThreshold_ReloadsMainLogsOutAndStartsAgain_AShorterPauseDoesNothing_AndRecoverFromErrorRefreshes()
+	{
+		var scenes = new List<string>();
+		using (new OnScene(scenes.Add))
+		using (var host = TestGame.Start())
+		{
+			int loggedOut = 0, started = 0;
+			host.Resolve<GalnoRex.Signals.LoggedOutSignal>().Event += () => loggedOut++;
+			host.Resolve<AppDidStartSignal>().Event += () => started++;
+			Action suspend = () => { scenes.Clear(); Engine.SetApplicationPaused(true); host.Step(); Engine.SetApplicationPaused(false); };
+			suspend();
+			host.Step(30);
+			Assert.DoesNotContain(GameHost.MainScene, scenes);
+			Assert.Equal(0, loggedOut);
+
+			SceneBuilder.Set(host.AppSettings, "_suspendRefreshThreshold", 0f);
+			suspend();
+			Assert.True(host.StepUntil(() => started == 1));
+			Assert.Contains(GameHost.MainScene, scenes);
+			Assert.Equal(1, loggedOut);
+			Assert.Equal(host.Apps["LaunchApp"], host.Resolve<AppController>().CurrentApp);
+
+			SceneBuilder.Set(host.AppSettings, "_suspendRefreshThreshold", 600f);
+			scenes.Clear();
+			host.Resolve<AppController>().RecoverFromError(new SeldeTra.ErrorApp.ErrorMessage());
+			Assert.True(host.StepUntil(() => started == 2));
+			Assert.Contains(GameHost.MainScene, scenes);
+			Assert.Equal(2, loggedOut);
+		}
+	}
+}
