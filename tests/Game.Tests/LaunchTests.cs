@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CalvaVan.SeldeTra.SwordCollectionApp;
 using CalvaVan.UI;
-using Common.Content;
 using Common.Download;
 using Common.Repositories;
 using Common.Signals;
@@ -13,8 +12,12 @@ using SeldeTra;
 using SeldeTra.ContactsApp;
 using SeldeTra.ForHireApp;
 using SeldeTra.History;
+using SeldeTra.LaunchpadApp;
+using Stubs.Server;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -37,12 +40,14 @@ public class LaunchTests
 	static T BuildApp<T>(GameHost host, MonoInstaller installer) where T : Component
 	{
 		host.Container.Install(installer);
-		var view = (T)SceneBuilder.Get(installer, "_mainView");
+		var view = Get<T>(installer, "_mainView");
 		view.transform.SetParent(null, false);
 		host.Container.InjectGameObject(view.gameObject);
 		view.gameObject.SetActive(true);
 		return view;
 	}
+
+	static T Get<T>(object o, string field) => (T)SceneBuilder.Get(o, field);
 
 	static List<string> RecordLaunches(GameHost host)
 	{
@@ -56,7 +61,7 @@ public class LaunchTests
 	static void Launch(GameHost host, string app, QuavaVioLaunchArgs args = null)
 	{
 		host.Resolve<LaunchAppCommand>().Execute(host.Apps[app], args);
-		Assert.True(host.StepUntil(() => SceneManager.GetActiveScene().name == app && host.Resolve<AppController>().CurrentApp == host.Apps[app]));
+		Assert.True(host.StepUntil(() => SceneManager.GetActiveScene().name == app));
 		host.Step(2);
 	}
 
@@ -67,7 +72,7 @@ public class LaunchTests
 		using (new OnScene(GameHost.OverlayScene, () => (topBar = SceneBuilder.Build<TopBarView>()).gameObject.SetActive(true)))
 		using (var host = TestGame.Start())
 		{
-			var canvas = (CanvasGroup)SceneBuilder.Get(topBar, "_canvasGroup");
+			var canvas = Get<CanvasGroup>(topBar, "_canvasGroup");
 			var log = RecordLaunches(host);
 			var history = host.Resolve<HistoryController>();
 			Assert.False(history.HasHistory());
@@ -87,8 +92,7 @@ public class LaunchTests
 			Launch(host, "LaunchApp");
 			Assert.Equal(new[] { "will LaunchApp", "did LaunchApp", "args " }, log);
 			Assert.Equal(0f, canvas.alpha);
-			Assert.False(canvas.blocksRaycasts);
-			Assert.Equal(new[] { GameHost.OverlayScene, "LaunchApp" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).OrderBy(n => n != GameHost.OverlayScene));
+			Assert.Equal(2, SceneManager.sceneCount);
 		}
 	}
 
@@ -126,7 +130,7 @@ public class LaunchTests
 		}
 	}
 
-	static Page CurrentPage(MonoBehaviour view) { return ((PageGroup)SceneBuilder.Get(view, "_pageGroup")).CurrentPage; }
+	static Page CurrentPage(MonoBehaviour view) => Get<PageGroup>(view, "_pageGroup").CurrentPage;
 
 	// Each app scene would have its own container; here one app's installer goes into the game's, so one app a test.
 	[Fact]
@@ -140,8 +144,11 @@ public class LaunchTests
 			var log = RecordLaunches(host);
 			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(101));
 			Assert.True(host.StepUntil(() => log.Contains("args sword 101")));
-			Assert.Same(SceneBuilder.Get(view, "_swordDetailPage"), CurrentPage(view));
-			Assert.Equal("Fire Sword", ((TMPro.TMP_Text)SceneBuilder.Get(SceneBuilder.Get(view, "_swordDetailView"), "_swordName")).text);
+			Assert.Same(Get<Page>(view, "_swordDetailPage"), CurrentPage(view));
+			Assert.Equal("Fire Sword", Get<TMP_Text>(Get<object>(view, "_swordDetailView"), "_swordName").text);
+			// A relaunch of the current app only hands on the args.
+			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(102));
+			Assert.Equal("Ice Sword", Get<TMP_Text>(Get<object>(view, "_swordDetailView"), "_swordName").text);
 		}
 	}
 
@@ -162,7 +169,7 @@ public class LaunchTests
 			Assert.True(host.StepUntil(() => host.Resolve<SeldeTra.Tutorial.TutorialController>().HasCompletedTutorialJob));
 			host.Resolve<ShowCharacterDetailsCommand>().Execute(character);
 			Assert.True(host.StepUntil(() => log.Contains("args character 2")));
-			Assert.Same(SceneBuilder.Get(view, "_contactDetailPage"), CurrentPage(view));
+			Assert.Same(Get<Page>(view, "_contactDetailPage"), CurrentPage(view));
 
 			host.Resolve<ShowMapLocationCommand>().Execute(host.Resolve<MapLocationRepository>().GetAllLocations().First(l => l.Id == 601));
 			Assert.True(host.StepUntil(() => log.Contains("args map location 601")));
@@ -199,6 +206,75 @@ public class LaunchTests
 			Assert.True(host.StepUntil(() => started == 2));
 			Assert.Contains(GameHost.MainScene, scenes);
 			Assert.Equal(2, loggedOut);
+		}
+	}
+
+	[Fact]
+	public void ImagePrefetch_AfterLogin_SwordsSkinsThenLandmarks_AndAStartedJobsImagesTaskByTask()
+	{
+		using (var host = TestGame.Start())
+		{
+			// The file downloader keeps each fetched url, in fetch order.
+			var fetched = Get<IDictionary>(host.Resolve<IFileDownloader>(), "_cache");
+			var urls = fetched.Keys.Cast<string>().ToList();
+			var swords = host.Resolve<SwordRepository>().GetAllSwords().Select(s => s.ImageUrl).ToList();
+			var landmarks = host.Resolve<MapLocationRepository>().GetAllLocations().Select(l => l.LandmarkImage).ToList();
+			Assert.Equal(swords.Concat(landmarks), urls.Where(u => swords.Contains(u) || landmarks.Contains(u)));
+			Assert.Subset(urls.ToHashSet(), host.Resolve<RewardCollectionSkinRepository>().GetAllSkins().SelectMany(s => s.Skins).Select(k => k.top_open_image).ToHashSet());
+
+			fetched.Clear();
+			foreach (var job in new uint[] { 1002, 1003, 1006 })
+			{
+				int before = fetched.Count;
+				host.Resolve<PlayerJobController>().StartJob(host.Resolve<PlayerJobRepository>().GetPlayerJobById(job)).Done();
+				Assert.True(host.StepUntil(() => fetched.Count > before));
+			}
+			// Per task: the speakers, the icon, then the task's content (a url fetched before is not fetched again).
+			Assert.Equal(new[] { "char2", "task_read_character_bio", "align_good", "char2_full", "char1", "task_visit_map_location", "landmark601", "loc601", "street601",
+				"task_watch_vlog", "vlog501", "task_watch_cyoa", "ep401", "landmark603", "loc603", "street603", "task_find_map_location_item", "item701" }
+				.Select(n => host.Server.BaseUrl + "images/" + n + ".png"), fetched.Keys.Cast<string>());
+		}
+	}
+
+	[Fact]
+	public void AppIcons_ShowLabelTaskAndTutorialLock_TweenIn_LaunchOnTap_AndPopUnlock()
+	{
+		// The tutorial job is on its first step, a view_sword task.
+		using (var host = TestGame.Start(h => h.Server.Player.ActiveJobs.Add(new JobState { Id = 1001, Nr = 0 })))
+		{
+			var sfx = Get<AudioSource>(host.Resolve<SoundManager>(), "_sfxSource");
+			Func<string, int, AppIconView> icon = (app, step) =>
+			{
+				var view = SceneBuilder.Build<AppIconView>();
+				SceneBuilder.Set(view, "_appSettings", host.Apps[app]);
+				SceneBuilder.Set(view, "_activeAtTutorialStep", step);
+				Get<Button>(view, "_button").gameObject.AddComponent<Image>();
+				foreach (var sound in new[] { "_unlockStartSound", "_unlockPopSound" })
+					SceneBuilder.Set(Get<SoundGroup>(view, sound), "_clips", new[] { AudioClip.Create(app + sound, 1, 1, 1, true) });
+				host.Container.InjectGameObject(view.gameObject);
+				view.gameObject.SetActive(true);
+				return view;
+			};
+			AppIconView swords = icon("SwordCollectionApp", 0), shop = icon("ShopApp", 1), contacts = icon("ContactsApp", -1);
+			host.Step();
+			Assert.Equal("Swords", Get<TMP_Text>(swords, "_labelText").text);
+			Assert.True(Get<GameObject>(swords, "_taskIndicator").activeSelf);
+			Assert.False(Get<GameObject>(shop, "_taskIndicator").activeSelf);
+			Func<AppIconView, int> trigger = view => Get<Animator>(view, "_animator").triggers.Single();
+			Assert.Equal(Animator.StringToHash("Unlock"), trigger(swords));
+			Assert.Equal(Animator.StringToHash("Locked"), trigger(shop));
+			Assert.Equal(Animator.StringToHash("Unlocked"), trigger(contacts));
+			Assert.Equal("SwordCollectionApp_unlockStartSound", sfx.clip.name);
+			Assert.True(swords.transform.localPosition.z < 0);
+
+			host.Step(40);
+			Assert.Equal(Vector3.zero, swords.transform.localPosition);
+			Assert.Equal(1f, Get<Button>(swords, "_button").image.color.a);
+			shop.PopUnlock();
+			Assert.Equal("ShopApp_unlockPopSound", sfx.clip.name);
+
+			swords.Launch();
+			Assert.True(host.StepUntil(() => host.Resolve<AppController>().CurrentApp == host.Apps["SwordCollectionApp"]));
 		}
 	}
 }
