@@ -23,18 +23,9 @@ using Zenject;
 
 public class LaunchTests
 {
-	/// <summary>Hands each loaded scene's name to the host's part, as long as it is not disposed.</summary>
-	sealed class OnScene : IDisposable
-	{
-		readonly Action<Scene, LoadSceneMode> _handler;
-		public OnScene(Action<string> loaded)
-		{
-			_handler = (scene, mode) => loaded(scene.name);
-			SceneManager.sceneLoaded += _handler;
-		}
-		public OnScene(string name, Action build) : this(n => { if (n == name) build(); }) { }
-		public void Dispose() { SceneManager.sceneLoaded -= _handler; }
-	}
+	/// <summary>Hands each loaded scene's name to the host's part; Engine.Reset drops the handler with the game.</summary>
+	static Action<GameHost> OnScene(Action<string> loaded) => h => SceneManager.sceneLoaded += (scene, mode) => loaded(scene.name);
+	static Action<GameHost> OnScene(string name, Action build) => OnScene(n => { if (n == name) build(); });
 
 	/// <summary>An app scene: its installer (prefabs as blank placeholders) installed, its main view injected and started.</summary>
 	static T BuildApp<T>(GameHost host, MonoInstaller installer) where T : Component
@@ -69,8 +60,7 @@ public class LaunchTests
 	public void LaunchAppCommand_SwapsTheAppScene_KeepsTheOverlay_SetsItsVisibility_AndFiresTheSignals()
 	{
 		TopBarView topBar = null;
-		using (new OnScene(GameHost.OverlayScene, () => (topBar = SceneBuilder.Build<TopBarView>()).gameObject.SetActive(true)))
-		using (var host = TestGame.Start())
+		using (var host = TestGame.Start(OnScene(GameHost.OverlayScene, () => (topBar = SceneBuilder.Build<TopBarView>()).gameObject.SetActive(true))))
 		{
 			var canvas = Get<CanvasGroup>(topBar, "_canvasGroup");
 			var log = RecordLaunches(host);
@@ -138,8 +128,7 @@ public class LaunchTests
 	{
 		GameHost host = null;
 		SwordCollectionMainView view = null;
-		using (new OnScene("SwordCollectionApp", () => view = BuildApp<SwordCollectionMainView>(host, SceneBuilder.Build<SwordCollectionInstaller>(null, 3))))
-		using (host = TestGame.Start())
+		using (host = TestGame.Start(OnScene("SwordCollectionApp", () => view = BuildApp<SwordCollectionMainView>(host, SceneBuilder.Build<SwordCollectionInstaller>(null, 3)))))
 		{
 			var log = RecordLaunches(host);
 			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(101));
@@ -157,8 +146,7 @@ public class LaunchTests
 	{
 		GameHost host = null;
 		ContactsMainView view = null;
-		using (new OnScene("ContactsApp", () => view = BuildApp<ContactsMainView>(host, SceneBuilder.Build<ContactsAppInstaller>(null, 3))))
-		using (host = TestGame.Start())
+		using (host = TestGame.Start(OnScene("ContactsApp", () => view = BuildApp<ContactsMainView>(host, SceneBuilder.Build<ContactsAppInstaller>(null, 3)))))
 		{
 			var log = RecordLaunches(host);
 			var character = host.Resolve<CharacterRepository>().GetCharacterById(2);
@@ -181,8 +169,7 @@ public class LaunchTests
 	public void Resume_AfterTheThreshold_ReloadsMainLogsOutAndStartsAgain_AShorterPauseDoesNothing_AndRecoverFromErrorRefreshes()
 	{
 		var scenes = new List<string>();
-		using (new OnScene(scenes.Add))
-		using (var host = TestGame.Start())
+		using (var host = TestGame.Start(OnScene(scenes.Add)))
 		{
 			int loggedOut = 0, started = 0;
 			host.Resolve<GalnoRex.Signals.LoggedOutSignal>().Event += () => loggedOut++;
