@@ -8,16 +8,16 @@ using GalnoRex;
 using GalnoRex.Content;
 using SeldeTra;
 using SeldeTra.DailyRewardApp;
-using SeldeTra.ForHireApp;
 using SeldeTra.History;
 using SeldeTra.RewardsApp.RewardViews;
-using SeldeTra.ShopApp;
 using SeldeTra.TrophiesApp;
 using SeldeTra.TrophiesApp.Installers;
 using SeldeTra.Tutorial;
 using Stubs.Server;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
 
@@ -88,9 +88,6 @@ public sealed class GameHost : IDisposable
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 		UnityEngine.Object.DontDestroyOnLoad(prefabs);
-		SceneBuilder.Set(installer, "_playerJobItemPrefab", SceneBuilder.Build<PlayerJobItemView>(prefabs.transform));
-		SceneBuilder.Set(installer, "_jobRewardPrefab", SceneBuilder.Build<JobRewardPrefab>(prefabs.transform));
-		SceneBuilder.Set(installer, "_swordSelectionItemPrefab", SceneBuilder.Build<SwordSelectionItem>(prefabs.transform));
 		SceneBuilder.Set(installer, "_chestRewardPrefab", SceneBuilder.Set(SceneBuilder.Build<ChestRewardView>(prefabs.transform), "_levelSprites", new Sprite[3]));
 		foreach (Transform child in Main.transform) child.gameObject.SetActive(true);
 
@@ -126,6 +123,30 @@ public sealed class GameHost : IDisposable
 			entries.SetValue(entry, i);
 		}
 		return SceneBuilder.Set(factory, "_rewardPrefabs", entries);
+	}
+
+	/// <summary>
+	/// Zenject's scene context for a scene the host builds: the scene's installer in a container of its
+	/// own under the game's, the scene's objects injected from it; the container is dropped when the
+	/// installer's scene unloads.
+	/// </summary>
+	public DiContainer InstallScene(MonoInstaller installer, params GameObject[] roots)
+	{
+		var scene = installer.gameObject.scene;
+		var container = new DiContainer(Container);
+		container.Install(installer);
+		foreach (var root in roots) container.InjectGameObject(root);
+		container.ResolveRoots();
+		container.Initialize();
+		UnityAction<Scene> unloaded = null;
+		unloaded = s =>
+		{
+			if (!s.Equals(scene)) return;
+			SceneManager.sceneUnloaded -= unloaded;
+			container.Dispose();
+		};
+		SceneManager.sceneUnloaded += unloaded;
+		return container;
 	}
 
 	/// <summary>Steps frames until done holds; false if it still does not after maxFrames.</summary>

@@ -48,9 +48,6 @@ public class AppInstaller : MonoInstaller
 	[SerializeField] private DailyRewardRewardFactory _dailyRewardRewardFactory;
 
 	[Header("Prefabs")]
-	[SerializeField] private PlayerJobItemView _playerJobItemPrefab;
-	[SerializeField] private JobRewardPrefab _jobRewardPrefab;
-	[SerializeField] private SwordSelectionItem _swordSelectionItemPrefab;
 	[SerializeField] private ChestRewardView _chestRewardPrefab;
 	#endregion
 
@@ -113,10 +110,6 @@ public class AppInstaller : MonoInstaller
 		Container.BindAllAsSingle<DebugConsole>();
 		Container.Bind<CheatInstaller>().AsSingle().NonLazy();
 
-		// The ForHire app has no installer of its own.
-		Container.BindFactory<PlayerJob, PlayerJobItemView, PlayerJobItemView.Factory>().FromPrefab(_playerJobItemPrefab);
-		Container.BindFactory<JobRewardPrefab, JobRewardPrefab.Factory>().FromPrefab(_jobRewardPrefab);
-		Container.BindFactory<Sword, SwordSelectionItem, SwordSelectionItem.Factory>().FromPrefab(_swordSelectionItemPrefab);
 		Container.BindFactory<EventsResponseVO.Event.RewardCollectionData, ChestRewardView, ChestRewardView.EventFactory>().FromPrefab(_chestRewardPrefab);
 
 		Container.BindCommand<SetOverlayVisibleCommand, bool>().To<SetOverlayVisibleCommandHandler>(h => h.SetOverlayVisible).AsSingle();

@@ -1,6 +1,7 @@
 // Stand-in for Zenject's DiContainer (old 4.x-style API), written from the calls in src: bindings with
 // AsSingle/NonLazy/WhenInjectedInto, signals, triggers, commands, factories (plain or FromPrefab),
-// constructor/field/method injection, and the host's calls (Install, ResolveRoots, Initialize, Dispose).
+// constructor/field/method injection, a parent for a scene's container, and the host's calls (Install,
+// ResolveRoots, Initialize, Dispose).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,13 +22,18 @@ namespace Zenject
         }
 
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        readonly DiContainer _parent;
         readonly List<Binding> _bindings = new List<Binding>();
         readonly Dictionary<Type, object> _singles = new Dictionary<Type, object>();
         readonly HashSet<Type> _building = new HashSet<Type>();
         List<ITickable> _tickables = new List<ITickable>();
         List<IDisposable> _disposables = new List<IDisposable>();
 
-        public DiContainer() { BindInstance(this); }
+        public DiContainer() : this(null) { }
+
+        // A scene's container resolves from its parent whatever it does not bind itself; it initializes, ticks
+        // and disposes only its own.
+        public DiContainer(DiContainer parent) { _parent = parent; BindInstance(this); }
 
         // Host API
         public void Install(MonoInstaller installer) { installer._container = this; installer.InstallBindings(); }
@@ -140,6 +146,7 @@ namespace Zenject
             }
             var found = _bindings.Where(b => b.Contract == type && (b.Into == null || into != null && b.Into.IsAssignableFrom(into))).ToList();
             if (found.Count == 1) return Get(found[0]);
+            if (found.Count == 0 && _parent != null) return _parent.Resolve(type, into, optional, args);
             if (found.Count == 0 && optional) return type.IsValueType ? Activator.CreateInstance(type) : null;
             throw new ZenjectException(found.Count == 0
                 ? $"Unable to resolve '{type}' while injecting '{into?.ToString() ?? "(root)"}': no binding."

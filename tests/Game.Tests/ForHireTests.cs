@@ -1,21 +1,22 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using CalvaVan.SeldeTra.SwordCollectionApp;
 using Common.Content;
 using Common.Repositories;
 using GalnoRex.Content;
 using HomeOverlay;
 using SeldeTra;
-using SeldeTra.DailyRewardApp;
 using SeldeTra.ForHireApp;
+using SeldeTra.History;
 using SeldeTra.ShopApp;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 
-/// <summary>The job board (ForHire app); the prefabs get the parts the host leaves blank.</summary>
+/// <summary>The job board (ForHire app).</summary>
 public class ForHireTests
 {
 	static T F<T>(object view, string field) => (T)SceneBuilder.Get(view, field);
@@ -25,52 +26,62 @@ public class ForHireTests
 	static void Start(GameHost host, uint id) => host.Resolve<PlayerJobController>().StartJob(Job(host, id)).Done();
 	static void ViewCharacter(GameHost host, uint id) => host.Resolve<CharacterDetailsViewedSignal.Trigger>().Fire(host.Resolve<CharacterRepository>().GetCharacterById(id));
 
-	static T Show<T>(GameHost host, T view) where T : Component
+	// The ForHireApp scene's container once the board is built; views of that scene are injected from it.
+	DiContainer _app;
+
+	T Show<T>(GameHost host, T view) where T : Component
 	{
-		host.Container.InjectGameObject(view.gameObject);
+		(_app ?? host.Container).InjectGameObject(view.gameObject);
 		view.gameObject.SetActive(true);
 		host.Step();
 		return view;
 	}
 
-	static ForHireMainView Board(GameHost host)
+	// The ForHireApp scene as the host builds it when the app launches: the installer with its prefabs
+	// and the board, its pages under their groups.
+	ForHireMainView Board(GameHost host)
 	{
-		var installer = host.Main.GetComponent<AppInstaller>();
-		var item = F<PlayerJobItemView>(installer, "_playerJobItemPrefab");
-		var panel = SceneBuilder.Build<PlayerJobProgressPanel>(item.transform, 2);
-		panel.gameObject.SetActive(true);
-		SceneBuilder.Set(item, "_progressPanel", panel);
-		SceneBuilder.Set(F<SoundGroup>(item, "_showRewardSound"), "_clips", new[] { AudioClip.Create("reward", 100, 1, 100, false) });
-		SceneBuilder.Set(F<Component>(installer, "_chestRewardPrefab"), "_levelSprites", new Sprite[1]);
-		var type = typeof(DailyRewardRewardFactory).GetNestedType("RewardPrefab", BindingFlags.NonPublic);
-		var prefabs = Array.CreateInstance(type, 2);
-		for (int i = 0; i < 2; i++)
+		ForHireMainView board = null;
+		Action<Scene, LoadSceneMode> build = null;
+		build = (scene, mode) =>
 		{
-			var prefab = new GameObject("reward", typeof(TextMeshProUGUI));
-			new GameObject("image", typeof(RawImage)).transform.SetParent(prefab.transform);
-			var entry = Activator.CreateInstance(type);
-			type.GetField("ContentType").SetValue(entry, i == 0 ? ContentType.credit : ContentType.sword);
-			type.GetField("Prefab").SetValue(entry, prefab);
-			prefabs.SetValue(entry, i);
-		}
-		SceneBuilder.Set(host.Resolve<DailyRewardRewardFactory>(), "_rewardPrefabs", prefabs);
-
-		// The board: its pages under their groups; bound, as the views take it.
-		var board = SceneBuilder.Build<ForHireMainView>(null, 2);
-		foreach (var page in new[] { "_playerJobListPage", "_adventureJobListPage", "_swordSelectionPage", "_stopJobOverlayPage", "_shortenJobOverlayPage" })
-			F<Component>(board, page).transform.SetParent(F<Component>(board, page.Contains("List") ? "_pageGroup" : "_overlayPageGroup").transform, false);
-		host.Container.BindInstance(board);
-		return Show(host, board);
+			if (scene.name != "ForHireApp") return;
+			SceneManager.sceneLoaded -= build;
+			var prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+			var installer = prefabs.AddComponent<ForHireAppInstaller>();
+			var item = SceneBuilder.Build<PlayerJobItemView>(prefabs.transform);
+			var panel = SceneBuilder.Build<PlayerJobProgressPanel>(item.transform, 2);
+			panel.gameObject.SetActive(true);
+			SceneBuilder.Set(item, "_progressPanel", panel);
+			SceneBuilder.Set(F<SoundGroup>(item, "_showRewardSound"), "_clips", new[] { AudioClip.Create("reward", 100, 1, 100, false) });
+			var swordItem = SceneBuilder.Build<SwordSelectionItem>(prefabs.transform);
+			SceneBuilder.Set(swordItem, "_levelBadgePrefabs", new[] { SceneBuilder.Build<SwordBadge>() });
+			board = SceneBuilder.Build<ForHireMainView>(null, 2);
+			foreach (var page in new[] { "_playerJobListPage", "_adventureJobListPage", "_swordSelectionPage", "_stopJobOverlayPage", "_shortenJobOverlayPage" })
+				F<Component>(board, page).transform.SetParent(F<Component>(board, page.Contains("List") ? "_pageGroup" : "_overlayPageGroup").transform, false);
+			SceneBuilder.Set(installer, "_mainView", board);
+			SceneBuilder.Set(installer, "_playerJobItemPrefab", item);
+			SceneBuilder.Set(installer, "_jobRewardPrefab", SceneBuilder.Build<JobRewardPrefab>(prefabs.transform));
+			SceneBuilder.Set(installer, "_swordSelectionItemPrefab", swordItem);
+			_app = host.InstallScene(installer, board.gameObject);
+			board.gameObject.SetActive(true);
+		};
+		SceneManager.sceneLoaded += build;
+		host.Resolve<LaunchAppCommand>().Execute(host.Apps["ForHireApp"], null);
+		Assert.True(host.StepUntil(() => board != null));
+		host.Step();
+		return board;
 	}
 
-	static PlayerJobItemView Item(GameHost host, uint id)
+	PlayerJobItemView Item(GameHost host, uint id)
 	{
-		var item = host.Resolve<PlayerJobItemView.Factory>().Create(Job(host, id));
+		var item = _app.Resolve<PlayerJobItemView.Factory>().Create(Job(host, id));
 		item.transform.SetParent(new GameObject("list").transform, false);
 		return item;
 	}
 
-	static Func<uint[]> JobList(GameHost host)
+	Func<uint[]> JobList(GameHost host)
 	{
 		Board(host);
 		var parent = F<Transform>(Show(host, SceneBuilder.Build<PlayerJobListView>()), "_playerJobsParent");
@@ -282,8 +293,6 @@ public class ForHireTests
 	{
 		using (var host = TestGame.Start())
 		{
-			SceneBuilder.Set(F<SwordSelectionItem>(host.Main.GetComponent<AppInstaller>(), "_swordSelectionItemPrefab"),
-				"_levelBadgePrefabs", new[] { SceneBuilder.Build<SwordBadge>() });
 			var view = F<SwordSelectionView>(Board(host), "_swordSelectionView");
 			var timer = F<TMP_Text>(F<TimerView>(view, "_timer"), "_timeText");
 			var job = new AdventureJob(new AdventureJobVO { id = 9001, duration = 1000 });

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement (loaded scene list; the host builds a scene's objects in sceneLoaded).
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -41,6 +42,8 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary>Raised after a scene is registered as loaded; objects created by the handlers belong to it.</summary>
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
+		/// <summary>Raised after a scene's objects are destroyed and it is no longer loaded.</summary>
+		public static event UnityAction<Scene> sceneUnloaded;
 
 		internal static SceneData Current { get { return _loading ?? _active; } }
 		public static int sceneCount { get { return _scenes.Count; } }
@@ -83,6 +86,7 @@ namespace UnityEngine.SceneManagement
 			s.Loaded = false;
 			_scenes.Remove(s);
 			if (_active == s) _active = _scenes.Count > 0 ? _scenes[0] : null;
+			if (sceneUnloaded != null) sceneUnloaded(new Scene(s));
 		}
 
 		internal static void Tick()
@@ -125,6 +129,7 @@ namespace UnityEngine.SceneManagement
 			_scenes.Add(_active = new SceneData { Name = "Default" });
 			_loading = null;
 			sceneLoaded = null;
+			sceneUnloaded = null;
 		}
 	}
 }
