@@ -46,7 +46,7 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void ShowDialogues_ShowsEachLineWithItsCharacterAndVoice_ThenHidesAndUnloads()
+	public void ShowDialogues_ShowsEachLineWithItsCharacterAndVoice_DuckingTheMusic_ThenHidesAndUnloads()
 	{
 		using (var host = Start())
 		{
@@ -62,7 +62,11 @@ public class DialogueTests
 			Assert.True(host.StepUntil(() => display != null && image().texture != null));
 			Assert.Equal("Swords up!", text());
 			Assert.True(image().enabled);
-			Assert.Contains(Debug.History, l => l.Contains("Could not find sound in resources: vambre_hello"));
+			var sound = host.Resolve<SoundManager>();
+			var voice = (AudioSource)SceneBuilder.Get(sound, "_voiceSource");
+			Assert.Equal("Sounds/vambre_hello", voice.clip.name);
+			Assert.True(voice.isPlaying);
+			Assert.Equal(0.2f, SoundTests.Music(sound).volume);
 
 			Tap(host); // within 0.3 s of showing: ignored
 			Assert.Equal("Swords up!", text());
@@ -75,6 +79,8 @@ public class DialogueTests
 			Assert.True(host.StepUntil(() => done));
 			Assert.Equal(1, loads[0]);
 			Assert.False(SceneManager.GetSceneByName(GameHost.CharacterMessageScene).isLoaded);
+			host.Step(70); // the 1 s voice plus 0.1 s
+			Assert.Equal(1f, SoundTests.Music(sound).volume);
 		}
 	}
 

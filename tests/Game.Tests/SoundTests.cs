@@ -16,7 +16,7 @@ public class SoundTests
 	}
 
 	static AudioSource Source(SoundManager sound, string field) => (AudioSource)SceneBuilder.Get(sound, field);
-	static AudioSource Music(SoundManager sound, int offset = 0) =>
+	internal static AudioSource Music(SoundManager sound, int offset = 0) =>
 		((AudioSource[])SceneBuilder.Get(sound, "_musicSources"))[((int)SceneBuilder.Get(sound, "_activeMusicIndex") + offset) % 2];
 
 	static SoundGroup Group(PlayStyle style, params AudioClip[] clips) =>
@@ -67,8 +67,6 @@ public class SoundTests
 			Assert.Same(streamed, sfx.clip);
 			Assert.True(sfx.isPlaying);
 
-			sound.PlayVoice("no_such_voice");
-			Assert.Contains(Debug.History, l => l.Contains("Could not find sound in resources: no_such_voice"));
 			sound.PlayVoice(Clip("hello"));
 			host.Step();
 			Assert.True(sound.VoiceIsPlaying);

@@ -151,7 +151,7 @@ public class VideosTests
 	}
 
 	[Fact]
-	public void SwordChoice_ShowsBothSwords_AndChoosingOneDisablesItsButtonAndMakesTheChoice()
+	public void SwordChoice_ShowsBothSwords_AndChoosingOneDisablesItsButtonAndMakesTheChoiceOnce()
 	{
 		using (var host = Start())
 		{
@@ -171,6 +171,8 @@ public class VideosTests
 			var buttons = options.Select(o => (Button)Get(o, "_button")).ToArray();
 			buttons[1].onClick.Invoke();
 			Assert.Equal((true, false), (buttons[0].interactable, buttons[1].interactable));
+			Assert.Same(choice.OptionB, chosen);
+			buttons[0].onClick.Invoke(); // the other card after the choice: nothing changes
 			Assert.Same(choice.OptionB, chosen);
 		}
 	}

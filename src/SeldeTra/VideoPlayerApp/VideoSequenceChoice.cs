@@ -5,7 +5,7 @@ namespace SeldeTra.VideoPlayerApp
 {
     /// <summary>
     /// A point in a video sequence where the viewer picks one of two swords. Start resolves with
-    /// the picked option once MakeChoice is called.
+    /// the picked option once MakeChoice is called; later calls do nothing.
     /// </summary>
     public class VideoSequenceChoice : IVideoSequenceItem
     {
@@ -31,7 +31,8 @@ namespace SeldeTra.VideoPlayerApp
 
         public void MakeChoice(Sword sword)
         {
-            _choicePromise.Resolve(sword.Id == OptionA.SwordId ? OptionA : OptionB);
+            if (_choicePromise.CurState == PromiseState.Pending)
+                _choicePromise.Resolve(sword.Id == OptionA.SwordId ? OptionA : OptionB);
         }
     }
 }

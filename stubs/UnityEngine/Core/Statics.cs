@@ -134,7 +134,15 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static T Load<T>(string path) where T : Object { return null; }
+		/// <summary>Every path holds a blank asset of the asked type, named after the path; a clip lasts 1 s.</summary>
+		public static T Load<T>(string path) where T : Object
+		{
+			var asset = typeof(T) == typeof(AudioClip) ? AudioClip.Create(path, 44100, 1, 44100, false)
+				: typeof(ScriptableObject).IsAssignableFrom(typeof(T)) ? ScriptableObject.CreateInstance(typeof(T))
+				: (Object)Activator.CreateInstance(typeof(T), true);
+			asset.name = path;
+			return (T)asset;
+		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { progress = 1, isDone = true }; }
 	}
 
