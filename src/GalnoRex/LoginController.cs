@@ -11,7 +11,7 @@ namespace GalnoRex
     /// <summary>
     /// Signs the player in. With the token of an earlier session it signs in at once; otherwise
     /// the login scene shows and Login waits until its pages sign in or register. The session token
-    /// is kept in the profile.
+    /// is kept on the device.
     /// </summary>
     public class LoginController
     {
@@ -60,7 +60,7 @@ namespace GalnoRex
             if (_loginPromise == null) _loginPromise = new Promise();
             var promise = _loginPromise;
 
-            var stored = _profileManager.ReadFromProfile<StoredLogin>(StoredLoginFile);
+            var stored = _profileManager.ReadFromDevice<StoredLogin>(StoredLoginFile);
             if (stored != null && stored.token != null)
             {
                 _backendService.Login(stored.userName, null, stored.token)
@@ -94,7 +94,7 @@ namespace GalnoRex
             _backendService.SessionToken = null;
             _player.PlayerState = new PlayerStateVO();
             _cooldownController.Clear();
-            if (forgetLogin) _profileManager.WriteToProfile(new StoredLogin(), StoredLoginFile);
+            if (forgetLogin) _profileManager.WriteToDevice(new StoredLogin(), StoredLoginFile);
             _loggedOutTrigger.Fire();
         }
 
@@ -116,7 +116,7 @@ namespace GalnoRex
 
         private IPromise SignedIn(LoginResponseVO answer)
         {
-            _profileManager.WriteToProfile(new StoredLogin { userName = answer.player.userName, token = answer.token }, StoredLoginFile);
+            _profileManager.WriteToDevice(new StoredLogin { userName = answer.player.userName, token = answer.token }, StoredLoginFile);
             _player.PlayerState = answer.player;
             _cooldownController.Clear();
             foreach (var cooldown in answer.player.cooldowns) _cooldownController.SetCooldown(cooldown.id, cooldown.duration);

@@ -165,6 +165,30 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void ASecondAccount_StartsTheIntroWithoutTheFirstOnesTrophyRecords_AndTheFirstResumes()
+	{
+		using (var host = Start())
+		{
+			var login = host.Resolve<LoginController>();
+			Func<float> meetTwo = () => host.Resolve<TrophyRepository>().GetAllTrophies().Single(t => t.Id == 905).Progress;
+			Assert.Equal(Text(host, "homescreen_1"), Dismiss(host));
+			Fire<CharacterDetailsViewedSignal.Trigger, Character>(host, host.Resolve<CharacterRepository>().GetCharacterById(2))();
+			Assert.Equal(.5f, meetTwo());
+			login.Logout(true);
+			bool done = false;
+			login.Register("player2@example.com", "player2", "secret2").Done(() => done = true);
+			Assert.True(host.StepUntil(() => done));
+			Launch(host, "LaunchApp")();
+			Assert.Equal(Text(host, "homescreen_1"), Dismiss(host));
+			Assert.Equal(0, meetTwo());
+			login.Logout(true);
+			SignIn(host);
+			Launch(host, "ForHireApp")();
+			Assert.Equal(Text(host, "jobs_myjobs_1"), Dismiss(host));
+		}
+	}
+
+	[Fact]
 	public void TheTutorialJob_FollowsContentUpdates_AndOnceDoneTheIntroIsSkipped()
 	{
 		using (var host = Start())
