@@ -58,8 +58,7 @@ public class ContactsTests
 			SceneBuilder.Set(installer, "_userChatMessageView", SceneBuilder.Build<UserChatMessageView>(prefabs.transform));
 			SceneBuilder.Set(installer, "_botChatMessageView", SceneBuilder.Build<BotChatMessageView>(prefabs.transform));
 			SceneBuilder.Fill(installer, 1);
-			host.Container.Install(installer);
-			host.Container.InjectGameObject(root);
+			host.InstallScene(installer, root);
 			foreach (var c in new Component[] { m, l, chats }) c.gameObject.SetActive(true);
 		};
 		SceneManager.sceneLoaded += build;

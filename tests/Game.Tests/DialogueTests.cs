@@ -27,8 +27,7 @@ public class DialogueTests
 			var installer = view.gameObject.AddComponent<CharacterMessageOverlayInstaller>();
 			SceneBuilder.Set(installer, "_mainView", view);
 			SceneBuilder.Set(installer, "_messageDisplay", SceneBuilder.Get(view, "_messageDisplay"));
-			host.Container.Install(installer);
-			host.Container.InjectGameObject(view.gameObject);
+			host.InstallScene(installer, view.gameObject);
 			view.gameObject.SetActive(true);
 			built(view);
 		};

@@ -7,6 +7,7 @@ using CalvaVan.UI;
 using Common.Download;
 using Common.Repositories;
 using Common.Signals;
+using Newtonsoft.Json.Linq;
 using HomeOverlay;
 using SeldeTra;
 using SeldeTra.ContactsApp;
@@ -30,10 +31,9 @@ public class LaunchTests
 	/// <summary>An app scene: its installer (prefabs as blank placeholders) installed, its main view injected and started.</summary>
 	static T BuildApp<T>(GameHost host, MonoInstaller installer) where T : Component
 	{
-		host.Container.Install(installer);
 		var view = Get<T>(installer, "_mainView");
 		view.transform.SetParent(null, false);
-		host.Container.InjectGameObject(view.gameObject);
+		host.InstallScene(installer, view.gameObject);
 		view.gameObject.SetActive(true);
 		return view;
 	}
@@ -122,22 +122,42 @@ public class LaunchTests
 
 	static Page CurrentPage(MonoBehaviour view) => Get<PageGroup>(view, "_pageGroup").CurrentPage;
 
-	// Each app scene would have its own container; here one app's installer goes into the game's, so one app a test.
 	[Fact]
-	public void ShowSwordDetails_LaunchesTheSwordApp_WhichShowsThatSwordsDetailPage()
+	public void ShowSwordDetails_LaunchesTheSwordApp_WhichShowsThatSwordsDetailPage_AgainInANewCopyAfterAnotherApp()
 	{
 		GameHost host = null;
-		SwordCollectionMainView view = null;
-		using (host = TestGame.Start(OnScene("SwordCollectionApp", () => view = BuildApp<SwordCollectionMainView>(host, SceneBuilder.Build<SwordCollectionInstaller>(null, 3)))))
+		SwordCollectionTests.App app = null;
+		// Episode rows' rewards belong to the videos app; the rows here go without them.
+		using (host = TestGame.Start(h =>
+		{
+			foreach (JObject e in h.Server.Content("episode")) e.Remove("reward_combinations");
+			OnScene("SwordCollectionApp", () => app = new SwordCollectionTests.App(host))(h);
+		}))
 		{
 			var log = RecordLaunches(host);
-			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(101));
+			var viewed = new List<string>();
+			host.Resolve<SwordDetailsViewedSignal>().Event += s => viewed.Add(s.Name);
+			Action<uint> show = id => host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(id));
+			show(101);
 			Assert.True(host.StepUntil(() => log.Contains("args sword 101")));
-			Assert.Same(Get<Page>(view, "_swordDetailPage"), CurrentPage(view));
-			Assert.Equal("Fire Sword", Get<TMP_Text>(Get<object>(view, "_swordDetailView"), "_swordName").text);
+			Assert.Same(Get<Page>(app.Main, "_swordDetailPage"), CurrentPage(app.Main));
+			Assert.Equal("Fire Sword", Get<TMP_Text>(app.Detail, "_swordName").text);
 			// A relaunch of the current app only hands on the args.
-			host.Resolve<ShowSwordDetailsCommand>().Execute(host.Resolve<SwordRepository>().GetSwordById(102));
-			Assert.Equal("Ice Sword", Get<TMP_Text>(Get<object>(view, "_swordDetailView"), "_swordName").text);
+			show(102);
+			Assert.Equal("Ice Sword", Get<TMP_Text>(app.Detail, "_swordName").text);
+
+			// After another app, the sword app's scene is built again, with a container of its own.
+			var first = app;
+			Launch(host, "ShopApp");
+			Assert.True(first.Main == null);
+			show(101);
+			Assert.True(host.StepUntil(() => app != first && log.Count(l => l == "args sword 101") == 2));
+			host.Step(2);
+			Assert.Same(Get<Page>(app.Main, "_swordDetailPage"), CurrentPage(app.Main));
+			Assert.Equal("Fire Sword", Get<TMP_Text>(app.Detail, "_swordName").text);
+			Get<Component>(app.Detail, "_relatedGamesView").GetComponentInChildren<RelatedGameView>().GetComponent<Button>().OnPointerClick(null);
+			Assert.EndsWith("/games/dash", Application.OpenedUrls.Last());
+			Assert.Equal(new[] { "Fire Sword", "Ice Sword", "Fire Sword" }, viewed);
 		}
 	}
 

@@ -39,13 +39,13 @@ public class LoginTests
 		using (var host = new GameHost())
 		{
 			int loginScenes = 0, loggedIn = 0, loggedOut = 0;
+			Zenject.DiContainer login = null;
 			bool started = false;
 			SceneManager.sceneLoaded += (scene, mode) =>
 			{
 				if (scene.name != GameHost.LoginScene) return;
 				loginScenes++;
-				var installer = SceneBuilder.Build<LoginInstaller>(null, 1);
-				host.Container.Install(installer);
+				login = host.InstallScene(SceneBuilder.Build<LoginInstaller>(null, 1));
 			};
 			host.Boot(() =>
 			{
@@ -54,7 +54,7 @@ public class LoginTests
 				host.Resolve<AppDidStartSignal>().Event += () => started = true;
 			});
 			Assert.True(host.StepUntil(() => loginScenes == 1));
-			Assert.NotNull(host.Resolve<LoginMainView>());
+			Assert.NotNull(login.Resolve<LoginMainView>());
 			host.Step(30);
 			Assert.False(started);
 

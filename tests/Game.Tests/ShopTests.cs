@@ -22,6 +22,7 @@ public sealed class ShopScene : IDisposable
 	public GameHost Host;
 	public ShopMainView View;
 	public ShopRandomSwordCarousel Carousel;
+	public Zenject.DiContainer App;
 	public GameObject ClaimPage;
 
 	public static SoundGroup Sounds() => SceneBuilder.Asset<SoundGroup>("sfx", ("_clips", new[] { AudioClip.Create("sfx", 1, 1, 1, false) }));
@@ -59,7 +60,6 @@ public sealed class ShopScene : IDisposable
 	{
 		var host = TestGame.Start(beforeInitialize);
 		var s = new ShopScene { Host = host };
-		Set(F<ChestRewardView>(host.Main.GetComponent<AppInstaller>(), "_chestRewardPrefab"), "_levelSprites", Sprites(3));
 		var prefabs = new GameObject("ShopPrefabs");
 		prefabs.SetActive(false);
 		s.View = Build<ShopMainView>();
@@ -82,8 +82,7 @@ public sealed class ShopScene : IDisposable
 		F<CountDown>(randomSword, "_countDown").gameObject.SetActive(false);
 		Set(installer, "_randomSword", randomSword);
 		Set(installer, "_randomSwordCarousel", s.Carousel);
-		host.Container.Install(installer);
-		host.Container.InjectGameObject(s.View.gameObject);
+		s.App = host.InstallScene(installer, s.View.gameObject);
 		s.View.gameObject.SetActive(true);
 		host.Step();
 		return s;
@@ -158,7 +157,7 @@ public class ShopTests
 			shop.Panel.ConfirmPurchase(true);
 			var spray = new RewardCollectionUpgrade(shop.Host.Server.Content("reward_collection_upgrade")[0].ToObject<RewardCollectionUpgradeVO>());
 			var item = UnityEngine.Object.Instantiate(F<ShopItemView>(shop.View, "_itemPrefab"));
-			item.SetItem(shop.View, shop.Host.Resolve<ShopSprayView.Factory>().Create(spray).gameObject, spray);
+			item.SetItem(shop.View, shop.App.Resolve<ShopSprayView.Factory>().Create(spray).gameObject, spray);
 			Tap(item);
 			Assert.Equal("Blue Spray", Text(shop.Panel, "_itemText"));
 			shop.Panel.ConfirmPurchase(true);
@@ -262,12 +261,12 @@ public class ShopTests
 	{
 		using (var shop = ShopScene.Open())
 		{
-			var sword = shop.Host.Resolve<ShopSwordView.Factory>().Create(shop.Host.Resolve<SwordRepository>().GetSwordById(104));
+			var sword = shop.App.Resolve<ShopSwordView.Factory>().Create(shop.Host.Resolve<SwordRepository>().GetSwordById(104));
 			Assert.Equal(new Color(0xC0 / 255f, 0x39 / 255f, 0x2B / 255f, 1f), F<Image>(sword, "_shieldImage").color);
 			var image = F<RawImage>(sword, "_swordImage");
 			Assert.True(shop.Host.StepUntil(() => image.texture != null) && image.enabled);
 			var vo = shop.Host.Server.Content("reward_collection_upgrade")[1].ToObject<RewardCollectionUpgradeVO>();
-			var spray = shop.Host.Resolve<ShopSprayView.Factory>().Create(new RewardCollectionUpgrade(vo));
+			var spray = shop.App.Resolve<ShopSprayView.Factory>().Create(new RewardCollectionUpgrade(vo));
 			Assert.Same(F<Sprite[]>(spray, "_spraySprites")[1], F<Image>(spray, "_sprayImage").sprite);
 			Assert.Same(F<Sprite[]>(spray, "_inkSprites")[1], F<Image>(spray, "_inkImage").sprite);
 		}

@@ -22,7 +22,7 @@ using B = SceneBuilder;
 public class SwordCollectionTests
 {
 	// The sword app's scene as the host builds it: the installer's prefabs, the main view's three pages, my swords and the grid.
-	sealed class App : IDisposable
+	internal sealed class App : IDisposable
 	{
 		public GameHost Host;
 		public SwordCollectionMainView Main;
@@ -39,6 +39,15 @@ public class SwordCollectionTests
 			Host.Resolve<AppController>().LaunchQuavaVio(Host.Apps["SwordCollectionApp"]);
 			Assert.True(Host.StepUntil(() => SceneManager.GetActiveScene().name == "SwordCollectionApp"));
 			Host.Resolve<QuavaVioDidLaunchWithArgsSignal>().Event += a => Launched = ((SwordAppLaunchArgs)a).SwordId;
+			Build();
+			Host.Step(2);
+		}
+
+		/// <summary>Builds the scene's objects in the host's loaded sword app scene.</summary>
+		public App(GameHost host) { Host = host; Build(); }
+
+		void Build()
+		{
 			var prefabs = new GameObject("SwordPrefabs").transform;
 			prefabs.gameObject.SetActive(false);
 			var badges = Enumerable.Range(0, 5).Select(i => { var b = B.Build<SwordBadge>(prefabs); b.name = "Badge" + i; return b; }).ToArray();
@@ -73,10 +82,8 @@ public class SwordCollectionTests
 			Set(Main, ("_swordDetailView", Detail));
 			foreach (var c in new Component[] { Main, Detail, Mine, Field }) c.gameObject.SetActive(true);
 			foreach (Transform t in prefabs) t.gameObject.SetActive(true);
-			Host.Container.Install(installer);
-			Host.Container.InjectGameObject(root);
+			Host.InstallScene(installer, root);
 			root.SetActive(true);
-			Host.Step(2);
 		}
 
 		public Sword Sword(uint id) { return Host.Resolve<SwordRepository>().GetSwordById(id); }

@@ -30,7 +30,10 @@ public class TutorialTests
 				if (scene.name != GameHost.CharacterMessageScene) return;
 				var view = SceneBuilder.Build<CharacterMessageMainView>();
 				_display = (MessageDisplay)SceneBuilder.Get(view, "_messageDisplay");
-				h.Container.InjectGameObject(view.gameObject);
+				var installer = view.gameObject.AddComponent<CharacterMessageOverlayInstaller>();
+				SceneBuilder.Set(installer, "_mainView", view);
+				SceneBuilder.Set(installer, "_messageDisplay", _display);
+				h.InstallScene(installer, view.gameObject);
 				view.gameObject.SetActive(true);
 			};
 			if (before != null) before(h);

@@ -16,11 +16,15 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 
 public class VideosTests
 {
+	// The VideosApp scene's container, with its installer; its views are injected from it.
+	DiContainer _app;
+
 	// The VideosApp scene's installer with its prefabs; the episode reward has three sword slots.
-	static GameHost Start()
+	GameHost Start()
 	{
 		var host = TestGame.Start();
 		var prefabs = new GameObject("Prefabs");
@@ -29,14 +33,14 @@ public class VideosTests
 		SceneBuilder.Fill(installer, 1);
 		var reward = (EpisodeReward)Get(installer, "_episodeReward");
 		SceneBuilder.Set(reward, "_swordImages", Enumerable.Range(0, 3).Select(i => SceneBuilder.Build<RawImage>(reward.transform)).ToArray());
-		host.Container.Install(installer);
+		_app = host.InstallScene(installer);
 		return host;
 	}
 
-	static T Show<T>(GameHost host, int depth = 1) where T : Component
+	T Show<T>(GameHost host, int depth = 1) where T : Component
 	{
 		var view = SceneBuilder.Build<T>(null, depth);
-		host.Container.InjectGameObject(view.gameObject);
+		_app.InjectGameObject(view.gameObject);
 		view.gameObject.SetActive(true);
 		host.Step(2);
 		return view;
@@ -93,7 +97,7 @@ public class VideosTests
 			var vlogs = (Page)Get(main, "_vlogsPage");
 			episodes.transform.SetParent(group.transform, false);
 			vlogs.transform.SetParent(group.transform, false);
-			host.Container.InjectGameObject(main.gameObject);
+			_app.InjectGameObject(main.gameObject);
 			main.gameObject.SetActive(true);
 
 			main.ShowEpisodeList();
@@ -102,7 +106,7 @@ public class VideosTests
 			Assert.Equal((vlogs, false, 1, 1), (group.CurrentPage, episodes.gameObject.activeSelf, episodesViewed, vlogsViewed));
 
 			var videos = host.Resolve<VideoRepository>();
-			var item = host.Resolve<EpisodeListItemView.Factory>().Create(videos.GetAllEpisodes().First(e => e.Id == 401));
+			var item = _app.Resolve<EpisodeListItemView.Factory>().Create(videos.GetAllEpisodes().First(e => e.Id == 401));
 			Assert.Equal(("S1 E1", "The Beginning"), (Text(item, "_numberText"), Text(item, "_titleText")));
 			Assert.Equal("ep401.png", Image(host, (RawImage)Get(item, "_thumbnailImage")));
 			var rewards = ((RectTransform)Get(item, "_rewardPanel")).GetComponentsInChildren<EpisodeReward>();
@@ -115,7 +119,7 @@ public class VideosTests
 			Assert.Equal("sword104.png", Image(host, payout.GetChild(1).GetComponentInChildren<RawImage>()));
 
 			// A reward collection pays out as a chest view.
-			item = host.Resolve<EpisodeListItemView.Factory>().Create(videos.GetAllEpisodes().First(e => e.Id == 402));
+			item = _app.Resolve<EpisodeListItemView.Factory>().Create(videos.GetAllEpisodes().First(e => e.Id == 402));
 			var chest = ((RectTransform)Get(item, "_rewardPanel")).GetComponentInChildren<EpisodeReward>();
 			Assert.NotNull(((RectTransform)Get(chest, "_rewardPanel")).GetComponentInChildren<ChestRewardView>());
 		}
