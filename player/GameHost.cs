@@ -40,6 +40,13 @@ public sealed class GameHost : IDisposable
 	public Dictionary<string, SeldeTraettings> Apps { get; } = new Dictionary<string, SeldeTraettings>();
 	public GameObject Main { get; private set; }
 
+	static GameHost()
+	{
+		RSG.Promise.UnhandledException += (sender, e) => Debug.LogException(e.Exception);
+		// The game's animator controller: MessageDisplay's Hide trigger leads to the Hidden state.
+		Animator.TriggerStates["Hide"] = "Hidden";
+	}
+
 	public GameHost(GameServer server = null, int appVersion = 1)
 	{
 		Engine.Reset();

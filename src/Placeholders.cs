@@ -1,6 +1,4 @@
 // Namespaces the code imports but takes nothing from; each needs to exist for its using to compile.
-namespace Bolt.Utils { internal static class Placeholder { } }
-namespace LiquidLabs.Extensions { internal static class Placeholder { } }
 namespace Platform { internal static class Placeholder { } }
 namespace Platform.UI { internal static class Placeholder { } }
 namespace ForHire { internal static class Placeholder { } }

@@ -103,13 +103,6 @@ namespace GalnoRex
                 case "trophyUnlock":
                     AddOnce(state.trophies, (uint)data["trophyId"]);
                     break;
-                case "achievementUnlock":
-                    AddOnce(state.achievements, (uint)data["achievementId"]);
-                    break;
-                case "dailyReward":
-                    state.dailyRewardCount++;
-                    state.dailyRewardAvailable = false;
-                    break;
                 case "cooldown":
                     _cooldownController.SetCooldown((uint)data["cooldownId"], (int)data["duration"]);
                     break;

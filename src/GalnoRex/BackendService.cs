@@ -83,12 +83,10 @@ namespace GalnoRex
         public IPromise<EventsResponseVO> GetCreditsFromAd(int amount) { return SendCommand(Commands.GetCreditsFromAd, new { amount }); }
         public IPromise<EventsResponseVO> GetSwordFromAd(uint swordId) { return SendCommand(Commands.GetSwordFromAd, new { swordId }); }
         public IPromise<EventsResponseVO> UnlockTrophy(uint trophyId) { return SendCommand(Commands.UnlockTrophy, new { trophyId }); }
-        public IPromise<EventsResponseVO> UnlockAchievement(uint achievementId) { return SendCommand(Commands.UnlockAchievement, new { achievementId }); }
         public IPromise<EventsResponseVO> JobStart(uint jobId) { return SendCommand(Commands.JobStart, new { jobId }); }
         public IPromise<EventsResponseVO> JobStop(uint jobId) { return SendCommand(Commands.JobStop, new { jobId }); }
         public IPromise<EventsResponseVO> JobComplete(uint jobId) { return SendCommand(Commands.JobComplete, new { jobId }); }
         public IPromise<EventsResponseVO> JobCompleteTask(uint jobId, int task) { return SendCommand(Commands.JobCompleteTask, new { jobId, task }); }
-        public IPromise<EventsResponseVO> DailyRewardGet() { return SendCommand(Commands.DailyRewardGet, new { }); }
 
         /// <summary>
         /// Posts a command named as in GalnoRex.Commands. An answer with a cooldown error is handled

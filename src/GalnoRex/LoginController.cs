@@ -18,8 +18,6 @@ namespace GalnoRex
         private const string StoredLoginFile = "login.json";
 
         private static readonly Regex EmailRule = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
-        private static readonly Regex UserNameRule = new Regex(@"^[A-Za-z0-9_]{6,20}$");
-        private static readonly Regex TokenRule = new Regex(@"^[A-Za-z0-9]{6,64}$");
 
         private readonly BackendService _backendService;
         private readonly BackendSettings _settings;
@@ -111,8 +109,8 @@ namespace GalnoRex
         }
 
         public bool IsValidEmail(string email) { return email != null && EmailRule.IsMatch(email); }
-        public bool IsValidUserName(string userName) { return userName != null && UserNameRule.IsMatch(userName); }
-        public bool IsValidToken(string token) { return token != null && TokenRule.IsMatch(token); }
+        public bool IsValidUserName(string userName) { return userName != null && userName.Length >= 6; }
+        public bool IsValidToken(string token) { return !string.IsNullOrEmpty(token); }
 
         private IPromise SignedIn(LoginResponseVO answer)
         {

@@ -28,7 +28,7 @@ namespace Localization
 
 		public bool HasKey(string key)
 		{
-			return key != null && _texts.ContainsKey(key);
+			return _texts.ContainsKey(key);
 		}
 
 		public IPromise SyncContent(ContentManager contentManager)

@@ -277,7 +277,6 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
         public static bool IsPlaying(this Tween t) { return t.active && t.playing && !t.completed; }
-        public static bool IsActive(this Tween t) { return t.active; }
         public static Tweener From(this Tweener t) { t.SetFrom(); return t; }
     }
 

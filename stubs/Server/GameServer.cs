@@ -255,11 +255,6 @@ namespace Stubs.Server
 					AddOnce(p.Trophies, (uint)b["trophyId"]);
 					add("trophyUnlock", new { trophyId = (uint)b["trophyId"] });
 					break;
-				case "unlock-achievement":
-					Find("achievement", b["achievementId"]);
-					AddOnce(p.Achievements, (uint)b["achievementId"]);
-					add("achievementUnlock", new { achievementId = (uint)b["achievementId"] });
-					break;
 				case "job-start":
 					Find("job", b["jobId"]);
 					p.ActiveJobs.RemoveAll(j => j.Id == (uint)b["jobId"]);
@@ -281,11 +276,6 @@ namespace Stubs.Server
 					p.ActiveJobs.RemoveAll(j => j.Id == jobId);
 					AddOnce(p.CompletedJobs, jobId);
 					add("jobCompleted", new { jobId });
-					break;
-				case "daily-reward-get":
-					p.DailyRewardCount++;
-					p.DailyRewardAvailable = false;
-					add("dailyReward", new { });
 					break;
 				default:
 					throw new ServerError(404, "Unknown command: " + command);

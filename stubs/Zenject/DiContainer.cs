@@ -62,7 +62,6 @@ namespace Zenject
         public void InjectGameObject(GameObject go) { foreach (var mb in Behaviours(go)) Inject(mb, null); }
         public T Resolve<T>() => (T)Resolve(typeof(T));
         public object Resolve(Type type) => Resolve(type, null, false, null);
-        public T TryResolve<T>() => (T)Resolve(typeof(T), null, true, null);
         public T Instantiate<T>(params object[] extraArgs) =>
             (T)Instantiate(typeof(T), extraArgs.Where(a => a != null).Select(a => (a.GetType(), a)).ToList());
 

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Collections.Generic;
 using Common.Content;
-using Common.RewardOverlay;
 using SeldeTra.Tutorial;
 using GalnoRex.Content;
 using TMPro;
@@ -107,21 +106,15 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void QueueMessage_ShowsAfterTheRewardOverlayCloses_ThenTheRestInOrder_SkippingInvalidated()
+	public void QueueMessage_ShowsInOrder_SkippingInvalidated()
 	{
 		using (var host = Start())
 		{
 			var notifications = host.Resolve<NotificationController>();
-			var rewards = host.Resolve<RewardController>();
 			var text = (TMP_Text)SceneBuilder.Get(notifications, "_messageText");
 			var panel = ((RectTransform)SceneBuilder.Get(notifications, "_messageTransform")).gameObject;
 
-			rewards.OverlayOpened();
 			notifications.QueueMessage("First", 1f);
-			host.Step(5);
-			Assert.NotEqual("First", text.text);
-			Assert.True(panel.activeSelf);
-			rewards.OverlayClosed();
 			Assert.Equal("First", text.text);
 
 			notifications.QueueMessage("Second", 1f);

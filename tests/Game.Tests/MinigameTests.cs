@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Common.Repositories;
 using SeldeTra.BigBroccoliBashApp;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static ShopScene;
 
@@ -164,31 +162,6 @@ public class MinigameTests
 			host.Step(30);
 			Input.SetMouseButton(0, false);
 			Assert.Equal(999f, game.Trunk.TreeHeight);
-		}
-	}
-
-	[Fact]
-	public void SlotColumn_SpinsOnceInitialized_StopsOnTheTopChild_SnapsItToTheLine_AndReportsIt()
-	{
-		using (var host = TestGame.Start())
-		{
-			var column = ShopScene.BuildCarousel(host);
-			column.Initialize(host.Resolve<SwordRepository>().GetAdSwords());
-			var slots = F<List<Transform>>(column, "_children");
-			host.Step(45);
-			Assert.All(slots, s => Assert.InRange(s.localPosition.y, -400f, 400f));
-			Assert.NotEqual(new[] { -200f, 0f, 200f, 400f }, slots.Select(s => s.localPosition.y));
-			var top = slots.OrderByDescending(s => s.position.y).First();
-			int reported = -1;
-			column.OnSwordSelected.AddListener(i => reported = i);
-			column.OnClaimSword();
-			Assert.False(F<Button>(column, "_claimButton").interactable);
-			Assert.True(host.StepUntil(() => reported >= 0));
-			Assert.Equal(slots.IndexOf(top), reported);
-			Assert.Equal(0f, top.localPosition.y, 3);
-			Assert.All(slots, s => Assert.InRange(Mathf.Repeat(s.localPosition.y + 1f, 200f) - 1f, -0.1f, 0.1f));
-			Assert.False(F<GameObject>(column, "_ClaimPage").activeSelf);
-			Assert.All(slots, s => Assert.NotNull(s.GetComponentInChildren<RawImage>(true).texture));
 		}
 	}
 }

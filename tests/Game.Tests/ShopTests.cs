@@ -202,6 +202,10 @@ public class ShopTests
 			var countDown = F<CountDown>(shop.Entry, "_countDown");
 			var won = WatchAdAndClaim(shop);
 			Assert.Contains(shop.Host.Server.Player.Swords, s => s.Id == won);
+			// The claimed slot snaps onto the line, the others onto the slot grid around it.
+			var slots = F<System.Collections.Generic.List<Transform>>(shop.Carousel, "_children");
+			Assert.Equal(0f, slots[shop.Host.Resolve<SwordRepository>().GetAdSwords().Select(s => s.Id).ToList().IndexOf(won)].localPosition.y, 3);
+			Assert.All(slots, s => Assert.InRange(Mathf.Repeat(s.localPosition.y + 1f, 200f) - 1f, -0.1f, 0.1f));
 			Assert.False(button.gameObject.activeSelf);
 			Assert.Equal(86400, shop.Host.Resolve<CooldownController>().GetDuration(2));
 			Assert.True(countDown.gameObject.activeSelf);

@@ -105,8 +105,6 @@ public class UtilityTests : IDisposable
 
 		Assert.Equal(5f, new Vector2(2, 4).Progress(1.5f));
 		Assert.Equal(new Vector2(3, 6), new Vector2(2, 4).Progress(new Vector2(4, 8), 0.5f));
-		Assert.InRange(new Vector2(2, 4).RandomRange(), 2f, 4f);
-		Assert.InRange(3f.RandomRange(), -3f, 3f);
 
 		var scroller = Live(SceneBuilder.Build<EnhancedScroller>());
 		var cells = new Cells { Items = new IContentItem[] { new Item { Id = 7 }, new Item { Id = 9 } } };

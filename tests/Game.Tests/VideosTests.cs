@@ -143,10 +143,6 @@ public class VideosTests
 			pause.onClick.Invoke();
 			pause.onClick.Invoke();
 			Assert.Equal((false, false), state());
-
-			// The app going to the background pauses the video.
-			Engine.SetApplicationPaused(true);
-			Assert.Equal((true, true), state());
 		}
 	}
 

@@ -1,25 +1,15 @@
-using System.Collections.Generic;
-using System.IO;
 using RSG;
 
 namespace CalvaVan.Storage
 {
 	/// <summary>
-	/// The folder where downloads are kept between runs. PreCacheItems makes sure the folder exists
-	/// and lists the files already in it.
+	/// The cache of downloads kept between runs. Nothing in the project reads it, so PreCacheItems
+	/// has nothing to list.
 	/// </summary>
 	public class DiskCache
 	{
-		private readonly string _folder = Path.Combine(Path.GetTempPath(), "GalnoRexCache");
-		private readonly HashSet<string> _cachedItems = new HashSet<string>();
-
 		public IPromise PreCacheItems()
 		{
-			Directory.CreateDirectory(_folder);
-			foreach (var file in Directory.GetFiles(_folder))
-			{
-				_cachedItems.Add(Path.GetFileName(file));
-			}
 			return Promise.Resolved();
 		}
 	}

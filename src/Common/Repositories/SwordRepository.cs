@@ -40,7 +40,7 @@ namespace Common.Repositories
 			{
 				return _items;
 			}
-			return _items.Where(s => s.Name != null && s.Name.IndexOf(filter, System.StringComparison.OrdinalIgnoreCase) >= 0);
+			return _items.Where(s => s.Name.IndexOf(filter, System.StringComparison.OrdinalIgnoreCase) >= 0);
 		}
 
 		/// <summary>

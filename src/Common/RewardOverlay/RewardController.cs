@@ -4,26 +4,13 @@ namespace Common.RewardOverlay
 {
     /// <summary>
     /// Tracks the reward overlay, so popups can wait until the player has closed it.
+    /// The overlay is not in the project, so it is never open.
     /// </summary>
     public class RewardController
     {
-        private Promise _overlayClosed;
-
-        public void OverlayOpened()
-        {
-            if (_overlayClosed == null) _overlayClosed = new Promise();
-        }
-
-        public void OverlayClosed()
-        {
-            var closed = _overlayClosed;
-            _overlayClosed = null;
-            if (closed != null) closed.Resolve();
-        }
-
         public IPromise WaitUntilOverlayIsClosed()
         {
-            return _overlayClosed ?? Promise.Resolved();
+            return Promise.Resolved();
         }
     }
 }

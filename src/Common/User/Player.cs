@@ -13,6 +13,5 @@ namespace Common.User
         }
 
         public PlayerStateVO PlayerState { get; set; }
-        public bool IsLoggedIn { get { return PlayerState.userName != null; } }
     }
 }

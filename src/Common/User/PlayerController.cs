@@ -27,7 +27,6 @@ namespace Common.User
         /// </summary>
         public bool IsItemUnlocked(IContentItem item)
         {
-            if (item == null) return false;
             if (!item.Locked) return true;
             if (item is Sword) return GetSword(item.Id) != null;
 

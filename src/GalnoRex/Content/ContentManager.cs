@@ -1,4 +1,3 @@
-// Backend: ContentManager calls IPromise<string> BackendService.GetContent(ContentType), which resolves with the JSON array of that type's item VOs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,8 +4,7 @@ using UnityEngine;
 namespace SeldeTra.VideoPlayerApp
 {
     /// <summary>
-    /// Play state of the video on screen. VideoStateChanged fires on every pause or resume, and
-    /// the app going to the background pauses it.
+    /// Play state of the video on screen. VideoStateChanged fires on every pause or resume.
     /// </summary>
     public class VideoPlayer : MonoBehaviour
     {
@@ -41,14 +40,6 @@ namespace SeldeTra.VideoPlayerApp
         public void ResumePlaying()
         {
             SetPaused(false);
-        }
-
-        private void OnApplicationPause(bool isPaused)
-        {
-            if (isPaused)
-            {
-                SetPaused(true);
-            }
         }
 
         private void SetPaused(bool isPaused)

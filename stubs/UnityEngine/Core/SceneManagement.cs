@@ -21,12 +21,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return _data?.Name; } }
 		public bool isLoaded { get { return _data != null && _data.Loaded; } }
 		public bool IsValid() { return _data != null; }
-		public GameObject[] GetRootGameObjects()
-		{
-			var l = new List<GameObject>();
-			foreach (var go in Engine._objects) if (go.transform._parent == null && go._scene == _data && _data != null) l.Add(go);
-			return l.ToArray();
-		}
 	}
 
 	public static class SceneManager

@@ -15,7 +15,6 @@ namespace UnityEngine
 			get { return _seed; }
 			set { _seed = value; _x = (uint)value; _y = _x * 1812433253u + 1; _z = _y * 1812433253u + 1; _w = _z * 1812433253u + 1; }
 		}
-		public static void InitState(int s) { seed = s; }
 
 		static uint Next()
 		{
@@ -64,12 +63,7 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { return _values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
 		public static void SetInt(string key, int value) { _values[key] = value; }
-		public static float GetFloat(string key, float defaultValue = 0) { return _values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { _values[key] = value; }
-		public static string GetString(string key, string defaultValue = "") { return _values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-		public static void SetString(string key, string value) { _values[key] = value; }
 		public static bool HasKey(string key) { return _values.ContainsKey(key); }
-		public static void DeleteKey(string key) { _values.Remove(key); }
 		public static void DeleteAll() { _values.Clear(); }
 		public static void Save() { }
 	}

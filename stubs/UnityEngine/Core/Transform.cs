@@ -75,7 +75,6 @@ namespace UnityEngine
 			if (was != go.activeInHierarchy) go.Propagate(!was);
 		}
 
-		public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (_parent == null) return;
@@ -84,7 +83,6 @@ namespace UnityEngine
 			l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
 		}
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 	}
 
 	public sealed class RectTransform : Transform

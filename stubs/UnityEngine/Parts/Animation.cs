@@ -20,7 +20,6 @@ namespace UnityEngine
         public Keyframe[] keys { get => (Keyframe[])_keys.Clone(); set { _keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); } }
         public int length => _keys.Length;
         public Keyframe this[int i] => _keys[i];
-        public int AddKey(float time, float value) { var k = new List<Keyframe>(_keys) { new Keyframe(time, value) }; keys = k.ToArray(); return Array.FindIndex(_keys, x => x.time == time); }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 
         /// <summary>Clamped outside the keys; linear between neighbouring keys (tangents ignored).</summary>
@@ -41,8 +40,6 @@ namespace UnityEngine
     {
         public int fullPathHash { get; internal set; }
         public int shortNameHash { get; internal set; }
-        public float normalizedTime => 1f;
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
     }
 
     /// <summary>
@@ -52,11 +49,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private static readonly Dictionary<int, string> Names = new Dictionary<int, string>();
-        /// <summary>Trigger name to state name, standing in for the controllers' transitions.</summary>
-        public static readonly Dictionary<string, string> TriggerStates = new Dictionary<string, string> { ["Hide"] = "Hidden" };
+        /// <summary>Trigger name to state name, standing in for the controllers' transitions; the host fills it.</summary>
+        public static readonly Dictionary<string, string> TriggerStates = new Dictionary<string, string>();
 
         private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
-        private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private string _state = "Entry";
         /// <summary>Every trigger set, in order (hashes).</summary>
         public readonly List<int> triggers = new List<int>();
@@ -77,12 +73,9 @@ namespace UnityEngine
             lock (Names) if (!Names.TryGetValue(id, out name)) return;
             _state = TriggerStates.TryGetValue(name, out var s) ? s : name;
         }
-        public void ResetTrigger(string name) => triggers.RemoveAll(t => t == StringToHash(name));
         public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => _ints[id] = value;
         public int GetInteger(string name) => _ints.TryGetValue(StringToHash(name), out var v) ? v : 0;
-        public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-        public bool GetBool(string name) => _bools.TryGetValue(StringToHash(name), out var v) && v;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { fullPathHash = StringToHash("Base Layer." + _state), shortNameHash = StringToHash(_state) };

@@ -83,9 +83,7 @@ namespace UnityEngine
         private Material _material;
         public bool enabled { get; set; } = true;
         public Material material { get => _material ?? (_material = new Material()); set => _material = value; }
-        public Material sharedMaterial { get => _material; set => _material = value; }
         public string sortingLayerName { get; set; } = "Default";
-        public int sortingOrder { get; set; }
         public ShadowCastingMode shadowCastingMode { get; set; }
         public bool useLightProbes { get; set; } = true;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; }
@@ -95,13 +93,10 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] _positions = new Vector3[0];
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public int positionCount => _positions.Length;
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetPositions(Vector3[] positions) => _positions = (Vector3[])positions.Clone();
-        public Vector3 GetPosition(int index) => _positions[index];
+        public void SetPositions(Vector3[] positions) { }
     }
 
     /// <summary>Inert: plays nothing; reports stopped with no live particles, so effects finish at once.</summary>
@@ -138,6 +133,5 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool isTrigger { get; set; }
     }
 }

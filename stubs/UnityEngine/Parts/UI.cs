@@ -64,7 +64,6 @@ namespace UnityEngine.UI
         public Vector2 velocity { get; set; }
         public Vector2 normalizedPosition { get; set; }
         public float horizontalNormalizedPosition { get => normalizedPosition.x; set => normalizedPosition = new Vector2(value, normalizedPosition.y); }
-        public float verticalNormalizedPosition { get => normalizedPosition.y; set => normalizedPosition = new Vector2(normalizedPosition.x, value); }
     }
 
     public class Slider : Selectable
@@ -81,7 +80,5 @@ namespace UnityEngine.UI
         public float minHeight { get; set; } = -1f;
         public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
-        public float flexibleWidth { get; set; } = -1f;
-        public float flexibleHeight { get; set; } = -1f;
     }
 }
