@@ -32,7 +32,7 @@ public sealed class ShopScene : IDisposable
 	public static T Build<T>(Transform parent = null, int depth = 1) where T : Component => SceneBuilder.Build<T>(parent, depth);
 
 	/// <summary>The claim page holding the column: four slots 200 apart, each with its item and image.</summary>
-	public static ShopRandomSwordCarousel BuildCarousel(GameHost host)
+	static ShopRandomSwordCarousel BuildCarousel()
 	{
 		var page = new GameObject("ClaimPage", typeof(RectTransform));
 		page.SetActive(false);
@@ -51,7 +51,6 @@ public sealed class ShopScene : IDisposable
 		Set(carousel, "_claimButton", new GameObject("claim", typeof(RectTransform), typeof(Button)).GetComponent<Button>());
 		Set(carousel, "_spinSounds", Sounds());
 		Set(carousel, "_lockSounds", Sounds());
-		host.Container.InjectGameObject(page);
 		go.SetActive(true);
 		return carousel;
 	}
@@ -69,7 +68,7 @@ public sealed class ShopScene : IDisposable
 		var scroll = F<ScrollRect>(s.View, "_swordScrollRect");
 		scroll.content = (RectTransform)new GameObject("content", typeof(RectTransform)).transform;
 		scroll.content.SetParent(scroll.transform, false);
-		s.Carousel = BuildCarousel(host);
+		s.Carousel = BuildCarousel();
 		s.ClaimPage = F<GameObject>(s.Carousel, "_ClaimPage");
 		var spray = Build<ShopSprayView>(prefabs.transform);
 		Set(spray, "_spraySprites", Sprites(2));
@@ -82,7 +81,7 @@ public sealed class ShopScene : IDisposable
 		F<CountDown>(randomSword, "_countDown").gameObject.SetActive(false);
 		Set(installer, "_randomSword", randomSword);
 		Set(installer, "_randomSwordCarousel", s.Carousel);
-		s.App = host.InstallScene(installer, s.View.gameObject);
+		s.App = host.InstallScene(installer, s.View.gameObject, s.ClaimPage);
 		s.View.gameObject.SetActive(true);
 		host.Step();
 		return s;
