@@ -128,12 +128,18 @@ public sealed class GameHost : IDisposable
 		return SceneBuilder.Set(factory, "_rewardPrefabs", entries);
 	}
 
-	/// <summary>Steps frames until done holds; false if it still does not after maxFrames.</summary>
+	/// <summary>
+	/// Steps frames until done holds; false if it still does not after maxFrames frames and the real
+	/// time they last in Unity at 60 fps. Each frame waited gives a millisecond to the server's
+	/// answers, which arrive on another thread.
+	/// </summary>
 	public bool StepUntil(Func<bool> done, int maxFrames = 600)
 	{
-		for (int i = 0; i < maxFrames; i++)
+		var end = DateTime.UtcNow.AddSeconds(maxFrames / 60.0);
+		for (int i = 0; i < maxFrames || DateTime.UtcNow < end; i++)
 		{
 			if (done()) return true;
+			System.Threading.Thread.Sleep(1);
 			Engine.Step();
 		}
 		return done();

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Threading.Tasks;
+using Common;
 using GalnoRex.Content;
 using GalnoRex.Signals;
 using Newtonsoft.Json;
@@ -9,10 +12,10 @@ using RSG;
 namespace GalnoRex
 {
     /// <summary>
-    /// Client of the game's server. Each call runs its request to the end and settles its promise
-    /// before returning. Command answers are events, applied by BackendEventResponseHandler before
-    /// the promise resolves. A failed connection fires NetworkErrorSignal, an error answer fires
-    /// BackendErrorSignal; both reject.
+    /// Client of the game's server. Each call sends its request without blocking the frame and
+    /// handles the answer on the main thread on a later frame, in a coroutine. Command answers are
+    /// events, applied by BackendEventResponseHandler before the promise resolves. A failed
+    /// connection fires NetworkErrorSignal, an error answer fires BackendErrorSignal; both reject.
     /// </summary>
     public class BackendService
     {
@@ -20,15 +23,17 @@ namespace GalnoRex
         private readonly BackendEventResponseHandler _eventResponseHandler;
         private readonly NetworkErrorSignal.Trigger _networkErrorTrigger;
         private readonly BackendErrorSignal.Trigger _backendErrorTrigger;
+        private readonly ICoroutineProvider _coroutineProvider;
         private BackendConfigVO _config;
 
         public BackendService(BackendSettings settings, BackendEventResponseHandler eventResponseHandler,
-            NetworkErrorSignal.Trigger networkErrorTrigger, BackendErrorSignal.Trigger backendErrorTrigger)
+            NetworkErrorSignal.Trigger networkErrorTrigger, BackendErrorSignal.Trigger backendErrorTrigger, ICoroutineProvider coroutineProvider)
         {
             _settings = settings;
             _eventResponseHandler = eventResponseHandler;
             _networkErrorTrigger = networkErrorTrigger;
             _backendErrorTrigger = backendErrorTrigger;
+            _coroutineProvider = coroutineProvider;
         }
 
         /// <summary>
@@ -125,7 +130,14 @@ namespace GalnoRex
         {
             var promise = new Promise<T>();
             if (SessionToken != null) request.AddHeader("Authorization", "Bearer " + SessionToken);
-            IRestResponse response = new RestClient(_settings.BaseUrl).Execute(request);
+            _coroutineProvider.StartCoroutine(Answer(new RestClient(_settings.BaseUrl).ExecuteAsync(request), promise, onAnswer));
+            return promise;
+        }
+
+        private IEnumerator Answer<T>(Task<IRestResponse> sending, Promise<T> promise, Func<T, Exception> onAnswer)
+        {
+            do yield return null; while (!sending.IsCompleted);
+            IRestResponse response = sending.Result;
 
             if (response.ResponseStatus != ResponseStatus.Completed)
             {
@@ -146,7 +158,6 @@ namespace GalnoRex
                 if (failure != null) promise.Reject(failure);
                 else promise.Resolve(answer);
             }
-            return promise;
         }
 
         private static ErrorResponseVO ParseError(IRestResponse response)

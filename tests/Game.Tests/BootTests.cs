@@ -33,8 +33,8 @@ public class BootTests
 			host.Server.AppVersion = 2;
 			bool initialized = false;
 			host.Boot(() => host.Resolve<AppDidInitializeSignal>().Event += () => initialized = true);
+			Assert.True(host.StepUntil(() => SceneManager.GetActiveScene().name == GameHost.UpdateRequiredScene));
 			host.Step(30);
-			Assert.Equal(GameHost.UpdateRequiredScene, SceneManager.GetActiveScene().name);
 			Assert.False(initialized);
 			Assert.Null(host.Resolve<AppController>().CurrentApp);
 			Assert.False(SceneManager.GetSceneByName(GameHost.LoginScene).isLoaded);

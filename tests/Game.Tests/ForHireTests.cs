@@ -22,7 +22,8 @@ public class ForHireTests
 	static string Text(object view, string field) => F<TMP_Text>(view, field).text;
 	static bool On(object view, string field) { var c = SceneBuilder.Get(view, field); return (c as GameObject ?? ((Component)c).gameObject).activeSelf; }
 	static PlayerJob Job(GameHost host, uint id) => host.Resolve<PlayerJobRepository>().GetPlayerJobById(id);
-	static void Start(GameHost host, uint id) => host.Resolve<PlayerJobController>().StartJob(Job(host, id)).Done();
+	static void Start(GameHost host, uint id) => Answered(host, host.Resolve<PlayerJobController>().StartJob(Job(host, id)));
+	static void Answered(GameHost host, RSG.IPromise p) { bool done = false; p.Done(() => done = true); Assert.True(host.StepUntil(() => done)); }
 	static void ViewCharacter(GameHost host, uint id) => host.Resolve<CharacterDetailsViewedSignal.Trigger>().Fire(host.Resolve<CharacterRepository>().GetCharacterById(id));
 
 	static T Show<T>(GameHost host, T view) where T : Component
@@ -85,7 +86,7 @@ public class ForHireTests
 			var listed = JobList(host);
 			Assert.Equal(new uint[] { 1001 }, listed());
 			Start(host, 1001);
-			host.Resolve<PlayerJobController>().CompleteJob(Job(host, 1001)).Done();
+			Answered(host, host.Resolve<PlayerJobController>().CompleteJob(Job(host, 1001)));
 			Start(host, 1004);
 			host.Step();
 			Assert.Equal(new uint[] { 1004, 1002, 1003, 1005, 1006 }, listed());
@@ -117,11 +118,9 @@ public class ForHireTests
 			Assert.Equal(2, F<RectTransform>(item, "_rewardPanel").childCount);
 			Assert.True(host.StepUntil(() => F<RawImage>(item, "_characterImage").texture != null && Text(item, "_jobTitle") == "First Job"));
 
-			bool? offWhileRunning = null;
-			host.Resolve<GalnoRex.Signals.JobStartedEventSignal>().Event += e => offWhileRunning = !F<Button>(item, "_startButton").enabled;
 			item.StartJob();
-			Assert.True(offWhileRunning);
-			Assert.True(F<Button>(item, "_startButton").enabled);
+			Assert.False(F<Button>(item, "_startButton").enabled);
+			Assert.True(host.StepUntil(() => F<Button>(item, "_startButton").enabled));
 			Assert.True(host.StepUntil(() => On(item, "_activeRect")));
 			Assert.False(On(item, "_stopButton"));
 
@@ -129,6 +128,7 @@ public class ForHireTests
 			Assert.True(host.StepUntil(() => On(item, "_completedRect")));
 			item.CollectRewards();
 			Assert.True(On(item, "_collectedRect"));
+			Assert.True(host.StepUntil(() => host.Resolve<PlayerJobController>().IsJobCompleted(Job(host, 1001))));
 			Assert.Contains(1001u, host.Server.Player.CompletedJobs);
 			Assert.Equal(600, host.Server.Player.Credits);
 			Assert.Contains(host.Server.Player.Swords, s => s.Id == 104);
@@ -148,12 +148,14 @@ public class ForHireTests
 			Assert.Equal(1001u, host.Server.Player.ActiveJobs.Single().Id);
 			board.HideJobOverlay();
 			Assert.False(On(board, "_stopJobOverlayPage"));
+			Assert.True(host.StepUntil(() => host.Resolve<PlayerJobController>().IsJobActive(Job(host, 1002))));
 			Assert.Equal(1002u, host.Server.Player.ActiveJobs.Single().Id);
 			Assert.True(host.StepUntil(() => On(item, "_activeRect") && On(item, "_stopButton")));
 
 			item.ShowStopJobOverlay();
 			Assert.Equal("Stop the job Meet the Locals?", Text(board, "_stopJobOverlayText"));
 			board.HideJobOverlay();
+			Assert.True(host.StepUntil(() => !host.Resolve<PlayerJobController>().IsAnyJobActive()));
 			Assert.Empty(host.Server.Player.ActiveJobs);
 			Assert.True(host.StepUntil(() => On(item, "_inactiveRect")));
 		}
@@ -172,11 +174,11 @@ public class ForHireTests
 			place.Fire(601);
 			Assert.Equal(0, host.Server.Player.ActiveJobs.Single().Nr);
 			ViewCharacter(host, 2);
-			Assert.Same(host.Apps["MapsApp"], jobs.GetActiveSeldeTraettings());
+			Assert.True(host.StepUntil(() => jobs.GetActiveSeldeTraettings() == host.Apps["MapsApp"]));
 			place.Fire(0);
 			place.Fire(601);
+			Assert.True(host.StepUntil(() => jobs.GetActiveSeldeTraettings() == host.Apps["ForHireApp"]));
 			Assert.Equal(2, host.Server.Player.ActiveJobs.Single().Nr);
-			Assert.Same(host.Apps["ForHireApp"], jobs.GetActiveSeldeTraettings());
 		}
 	}
 
@@ -189,6 +191,7 @@ public class ForHireTests
 			SceneBuilder.Set(host.Apps["MapsApp"], "_icon", icon);
 			Start(host, 1002);
 			ViewCharacter(host, 2);
+			Assert.True(host.StepUntil(() => host.Resolve<PlayerJobController>().GetJobState(Job(host, 1002)).nr == 1));
 			var panel = Show(host, SceneBuilder.Build<PlayerJobProgressPanel>(null, 2));
 			panel.SetProgress(Job(host, 1002), 1);
 			Assert.Equal("Step 2", Text(panel, "_stepText"));
@@ -221,6 +224,7 @@ public class ForHireTests
 
 			bar.ShowInventory(false);
 			ViewCharacter(host, 2);
+			Assert.True(host.StepUntil(() => host.Resolve<PlayerJobController>().GetJobState(Job(host, 1002)).nr == 1));
 			host.Step(5);
 			Assert.False(On(bar, "_inventory"));
 			var messages = host.Resolve<CharacterMessageController>();

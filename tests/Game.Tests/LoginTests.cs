@@ -62,7 +62,7 @@ public class LoginTests
 			host.Step(10);
 			Assert.Equal(0, loggedIn);
 			host.Resolve<LoginController>().SignIn(TestGame.UserName, TestGame.Password).Done();
-			Assert.Equal(1, loggedIn);
+			Assert.True(host.StepUntil(() => loggedIn == 1));
 			Assert.True(host.StepUntil(() => started));
 
 			started = false;
@@ -84,6 +84,7 @@ public class LoginTests
 			{
 				Exception refused = null;
 				login.SignIn(user, password).Catch(e => refused = e);
+				Assert.True(host.StepUntil(() => refused != null));
 				Assert.Equal(error, refused.Message);
 			}
 		}

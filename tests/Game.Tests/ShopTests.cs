@@ -154,26 +154,28 @@ public class ShopTests
 			Assert.True(confirm.interactable);
 			shop.Panel.ConfirmPurchase(true);
 			Assert.False(page.activeSelf);
+			Assert.True(shop.Host.StepUntil(() => bought.Count == 1));
 			Tap(shop.Chests.First(i => Text(i, "_nameText") == "Chest 2"));
 			shop.Panel.ConfirmPurchase(true);
+			Assert.True(shop.Host.StepUntil(() => bought.Count == 2));
 			var spray = new RewardCollectionUpgrade(shop.Host.Server.Content("reward_collection_upgrade")[0].ToObject<RewardCollectionUpgradeVO>());
 			var item = UnityEngine.Object.Instantiate(F<ShopItemView>(shop.View, "_itemPrefab"));
 			item.SetItem(shop.View, shop.Host.Resolve<ShopSprayView.Factory>().Create(spray).gameObject, spray);
 			Tap(item);
 			Assert.Equal("Blue Spray", Text(shop.Panel, "_itemText"));
 			shop.Panel.ConfirmPurchase(true);
+			Assert.True(shop.Host.StepUntil(() => shop.Host.Resolve<Player>().PlayerState.credits == 150));
 			Assert.Equal(new uint[] { 104, 802 }, bought);
 			Assert.Contains(server.Swords, s => s.Id == 104);
 			Assert.Equal(new uint[] { 802, 851 }, server.Chests.Concat(server.Sprays));
 			Assert.Equal(150, server.Credits);
-			Assert.Equal(150, shop.Host.Resolve<Player>().PlayerState.credits);
 
 			bool error = false;
 			shop.Host.Resolve<BackendErrorSignal>().Event += (e, t, r) => error = true;
 			server.Credits = 50;
 			Tap(swords[1]);
 			shop.Panel.ConfirmPurchase(true);
-			Assert.True(error);
+			Assert.True(shop.Host.StepUntil(() => error));
 			Assert.Equal(2, bought.Count);
 			Assert.DoesNotContain(server.Swords, s => s.Id == 105);
 		}
@@ -201,10 +203,10 @@ public class ShopTests
 			var button = F<Button>(shop.Entry, "_button");
 			var countDown = F<CountDown>(shop.Entry, "_countDown");
 			var won = WatchAdAndClaim(shop);
+			Assert.True(shop.Host.StepUntil(() => countDown.gameObject.activeSelf));
 			Assert.Contains(shop.Host.Server.Player.Swords, s => s.Id == won);
 			Assert.False(button.gameObject.activeSelf);
 			Assert.Equal(86400, shop.Host.Resolve<CooldownController>().GetDuration(2));
-			Assert.True(countDown.gameObject.activeSelf);
 			Assert.Equal("24:00:00", Text(countDown));
 			Engine.Step(86401f);
 			Assert.True(button.gameObject.activeSelf && button.interactable);
@@ -226,8 +228,8 @@ public class ShopTests
 			var countDown = F<CountDown>(shop.Entry, "_countDown");
 			shop.Host.Server.Player.CooldownEnds[2] = DateTime.UtcNow.AddSeconds(100);
 			var won = WatchAdAndClaim(shop);
+			Assert.True(shop.Host.StepUntil(() => countDown.gameObject.activeSelf));
 			Assert.DoesNotContain(shop.Host.Server.Player.Swords, s => s.Id == won);
-			Assert.True(countDown.gameObject.activeSelf);
 			Assert.Equal("00:01:40", Text(countDown));
 			shop.Host.Resolve<CooldownErrorSignal.Trigger>().Fire(1, 5);
 			Assert.Equal("00:01:40", Text(countDown));

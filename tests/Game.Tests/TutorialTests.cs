@@ -78,7 +78,12 @@ public class TutorialTests
 		{
 			var sword = host.Resolve<SwordRepository>().GetSwordById(101);
 			var castle = host.Resolve<MapLocationRepository>().GetAllLocations().First();
-			Action buySwords = () => { foreach (uint id in new uint[] { 104, 105, 106 }) host.Resolve<BackendService>().BuySword(id, 1).Done(); };
+			Action buySwords = () =>
+			{
+				int bought = 0;
+				foreach (uint id in new uint[] { 104, 105, 106 }) host.Resolve<BackendService>().BuySword(id, 1).Done(_ => bought++);
+				Assert.True(host.StepUntil(() => bought == 3));
+			};
 			var steps = new (Action act, string tag)[]
 			{
 				(() => { }, "homescreen_1"),
