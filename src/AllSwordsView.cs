@@ -127,6 +127,8 @@ public class AllSwordsView : UIBehaviour, IDragHandler, IEndDragHandler, IBeginD
     {
         var snapPosition = GetSwordSnapPosition(sword);
 
+        // A chosen sword replaces a snap still running, which SnapTo would otherwise keep.
+        DOTween.Kill(this);
         SnapTo(snapPosition);
     }
 

@@ -150,9 +150,11 @@ public sealed class AppController : IDisposable, IInitializable, ITickable
 		// app during the load takes the fast path.
 		_currentApp = seldeTraettings;
 
+		// A failed load is logged and clears the current app, so a retry loads again; the launch
+		// signals don't fire and the returned promise rejects.
 		var launchPromise = _sceneLoader.LoadScenes(_settings.OverlayScene, appSceneName)
 			.Then(() => SceneManager.SetActiveScene(SceneManager.GetSceneByName(appSceneName)))
-			.Catch(Debug.LogException)
+			.Catch(ex => { Debug.LogException(ex); _currentApp = null; throw ex; })
 			.Then(() => {
 				System.GC.Collect();
 				Resources.UnloadUnusedAssets();

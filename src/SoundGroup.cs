@@ -30,6 +30,8 @@ public class SoundGroup : ScriptableObject
 		if (_clips[_playIndex] == null)
 		{
 			Debug.LogErrorFormat("index {0} of the clips in {1} is null and cannot play", _playIndex, name);
+			// Moves past the missing entry, so the next call plays the clip after it.
+			_playIndex = (int)Mathf.Repeat(_playIndex + 1, _clips.Length);
 			return null;
 		}
 

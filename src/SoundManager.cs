@@ -132,7 +132,7 @@ public class SoundManager : MonoBehaviour
         }
 
         // Fades the current source to 0, then switches to the other source and fades the new clip
-        // in from 0 to 1 over duration seconds (2 by default).
+        // in from 0 to 1, or to the current muffle's volume, over duration seconds (2 by default).
         StartCoroutine(AudioExt.FadeVolume(0f, duration, _musicSources[_activeMusicIndex]));
 
         // With two sources the index alternates 0, 1, 0.
@@ -140,7 +140,9 @@ public class SoundManager : MonoBehaviour
         _musicSources[_activeMusicIndex].loop = loop;
         DoPlayClip(_musicSources[_activeMusicIndex], clip);
         _musicSources[_activeMusicIndex].volume = 0f;
-        StartCoroutine(AudioExt.FadeVolume(1f, duration, _musicSources[_activeMusicIndex])); 
+        // The muffles in MuffleMusic's order of priority.
+        var volume = VideoIsPlaying ? _videoMuffleVolume : ContentIsPlaying ? _contentMuffleVolume : VoiceIsPlaying ? _voiceMuffleVolume : 1f;
+        StartCoroutine(AudioExt.FadeVolume(volume, duration, _musicSources[_activeMusicIndex])); 
 
     }
 
@@ -222,6 +224,12 @@ public class SoundManager : MonoBehaviour
         if (_sfxSource == null)
         {
             Debug.LogWarning("Nou AudioSource found for the sfx");
+            return;
+        }
+
+        // An empty sound group gives no clip; nothing plays.
+        if (sfxClip == null)
+        {
             return;
         }
         

@@ -32,6 +32,7 @@ namespace UI
             _yesButton.onClick.AddListener(() =>
             {
                 windowParams.AcceptAction();
+                CloseWindow();
             });
 
             _noButton.onClick.AddListener(CloseWindow);

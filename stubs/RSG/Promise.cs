@@ -50,7 +50,7 @@ namespace RSG
 
     public interface IPromise<T>
     {
-        IPromise<T> Then(Action<T> onResolved);
+        IPromise Then(Action<T> onResolved);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<C> Then<C>(Func<T, IPromise<C>> onResolved);
         IPromise<T> Catch(Action<Exception> onRejected);
@@ -266,10 +266,10 @@ namespace RSG
             Settle(PromiseState.Resolved, null);
         }
 
-        public IPromise<T> Then(Action<T> onResolved)
+        public IPromise Then(Action<T> onResolved)
         {
-            var r = new Promise<T>();
-            Listen(() => Run(() => onResolved(_value), r, () => r.Resolve(_value)), r.Reject);
+            var r = new Promise();
+            Listen(() => Run(() => onResolved(_value), r, r.Resolve), r.Reject);
             return r;
         }
 

@@ -228,7 +228,9 @@ public class ForHireTests
 		using (var host = TestGame.Start())
 		{
 			var bar = Show(host, SceneBuilder.Build<TopBarView>());
-			Show(host, SceneBuilder.Set(SceneBuilder.Build<PlayerJobMessageShower>(), "_topBarView", bar));
+			var shower = Show(host, SceneBuilder.Set(SceneBuilder.Build<PlayerJobMessageShower>(), "_topBarView", bar));
+			shower.gameObject.SetActive(false);
+			shower.gameObject.SetActive(true);
 			Start(host, 1002);
 			Assert.True(On(bar, "_inventory") && On(bar, "_jobInfoSection") && On(bar, "_jobHintSection"));
 			Assert.False(On(bar, "_rankSection"));

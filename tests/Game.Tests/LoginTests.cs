@@ -197,7 +197,7 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void YesNoWindow_ShowsItsTexts_YesRunsTheAction_NoTweensOutAndDestroys()
+	public void YesNoWindow_ShowsItsTexts_YesRunsTheAction_EitherButtonTweensOutAndDestroys()
 	{
 		using (var host = TestGame.Start())
 		{
@@ -216,11 +216,17 @@ public class LoginTests
 
 			((Button)SceneBuilder.Get(window, "_yesButton")).onClick.Invoke();
 			Assert.Equal(1, accepted);
-			((Button)SceneBuilder.Get(window, "_noButton")).onClick.Invoke();
 			host.Step(5);
 			Assert.True(window);
 			host.Step(30);
 			Assert.False(window);
+
+			var other = host.Resolve<UI.ModalYesNoWindow.Factory>()
+				.Create(parent, new UI.ModalYesNoWindow.Params("Stop?", "Stop the job?", "Yes", "No", () => accepted++));
+			((Button)SceneBuilder.Get(other, "_noButton")).onClick.Invoke();
+			host.Step(35);
+			Assert.False(other);
+			Assert.Equal(1, accepted);
 		}
 	}
 }

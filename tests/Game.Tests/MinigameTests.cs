@@ -81,6 +81,8 @@ public class MinigameTests
 			Assert.Equal(new[] { "Star(Clone)", "Star(Clone)" }, game.ObjectManager.GetComponentsInChildren<BroccoTreeItem>().Select(i => i.name));
 			Assert.True(hint.activeSelf && game.HasTutorial && game.IsPlayable);
 			Assert.Equal(1000f, game.Trunk.TreeHeight);
+			var lowerTrunk = game.Trunk.GetComponentsInChildren<MeshFilter>(true).First(m => m.name == "LowerTrunk").mesh;
+			var uncut = lowerTrunk.vertices;
 			host.Step(120);
 			Assert.Equal("20", Text(game, "_timeText"));
 
@@ -110,6 +112,7 @@ public class MinigameTests
 			Assert.True(hint.activeSelf && game.IsPlayable);
 			Assert.Equal(0, game.Score.Value);
 			Assert.Equal(1000f, game.Trunk.TreeHeight);
+			Assert.Equal(uncut, lowerTrunk.vertices);
 			Assert.Equal("20", Text(game, "_timeText"));
 		}
 	}

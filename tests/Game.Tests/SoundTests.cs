@@ -127,7 +127,10 @@ public class SoundTests
 			single.OnPointerClick(null);
 			Assert.Same(c, sfx.clip);
 
-			Make<SoundAnimationEvent>(host).PlaySoundGroup(linear);
+			var animationEvent = Make<SoundAnimationEvent>(host);
+			animationEvent.PlaySoundGroup(linear);
+			Assert.Same(b, sfx.clip);
+			animationEvent.PlaySoundGroup(Group(PlayStyle.Linear));
 			Assert.Same(b, sfx.clip);
 			var line = Clip("line");
 			Make<SoundAction>(host, ("_startClip", line));

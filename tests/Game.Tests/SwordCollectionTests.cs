@@ -124,11 +124,13 @@ public class SwordCollectionTests
 			Assert.Equal("BFI", string.Concat(letters.Where(l => l.enabled).Select(l => l.Text.text)));
 			char picked = ' ';
 			wheel.LetterWasSelected += c => picked = c;
+			// From F (69 degrees) a steady drag of 8 degrees a frame, released at 93: the flick carries on to I (111).
+			app.Host.Step(90);
 			wheel.OnBeginDrag(Drag(0));
-			for (int i = 0; i < 6; i++) { wheel.OnDrag(Drag(-40)); app.Host.Step(); }
+			for (int i = 0; i < 48; i++) { wheel.OnDrag(Drag(-16)); app.Host.Step(); }
 			wheel.OnEndDrag(Drag(0));
 			Assert.True(app.Host.StepUntil(() => picked != ' '));
-			Assert.Contains(picked, "BFI");
+			Assert.Equal('I', picked);
 			Assert.Equal(picked, Text(app.Mine, "_currentSwordName")[0]);
 			app.Mine.ShowSelectedSwordDetails();
 			app.Host.Step(2);
@@ -188,6 +190,15 @@ public class SwordCollectionTests
 			Assert.True(app.Host.StepUntil(() => content.localPosition == new Vector3(Mathf.Round(content.localPosition.x / 100) * 100, 0, 0) && content.localPosition.x > released));
 			app.Host.Step(30);
 			Assert.Equal(21, app.Cells().Length);
+
+			// A sword chosen while the grid's own snap still moves the content is brought to the centre.
+			Set(app.Field, ("_snapSpeed", 100f));
+			content.localPosition += new Vector3(40, 0, 0);
+			app.Host.Step();
+			var chosen = app.Cells().First(c => (c.transform.localPosition + content.localPosition).magnitude > 150);
+			var centred = -chosen.transform.localPosition;
+			app.Field.SnapToSword(chosen);
+			Assert.True(app.Host.StepUntil(() => content.localPosition == centred));
 			var tapped = app.Cells().Last();
 			tapped.GoToSwordDetailPage();
 			app.Host.Step(2);

@@ -155,9 +155,17 @@ public class TutorialTests
 	{
 		using (var host = Start())
 		{
+			// Signed out while the first dialogue shows: tapping it away afterwards finishes no step.
+			Assert.True(host.StepUntil(Showing));
+			host.Resolve<LoginController>().Logout(false);
+			Assert.Contains("Tutorial cancelled", Debug.History);
+			Assert.Equal(Text(host, "homescreen_1"), Dismiss(host));
+			SignIn(host);
+			Launch(host, "LaunchApp")();
 			Assert.Equal(Text(host, "homescreen_1"), Dismiss(host));
 			Launch(host, "ForHireApp")();
 			Assert.Equal(Text(host, "jobs_myjobs_1"), Dismiss(host));
+			Assert.Equal(2, host.Resolve<ProfileManager>().ReadFromProfile<TutorialProgressVO>("tutorialprogress.json").steps["IntroTutorialSequence"]);
 			host.Resolve<LoginController>().Logout(false);
 			Fire<PlayerJobStartedSignal.Trigger, uint>(host, 1001)();
 			host.Step(20);

@@ -88,6 +88,23 @@ public class UtilityTests : IDisposable
 	}
 
 	[Fact]
+	public void ObjectPool_GrowsPastAnEmptySlot_ASharedName_AndAPoolAddedAtRuntime()
+	{
+		var twin = Prefab("Gem");
+		var pool = SceneBuilder.Build<ObjectPool>();
+		pool.Pools.Add(new Pool());
+		pool.Pools.Add(new Pool { Prefab = Prefab("Gem"), PreloadAmount = 1 });
+		pool.Pools.Add(new Pool { Prefab = twin, PreloadAmount = 1 });
+		Live(pool);
+		Assert.NotSame(ObjectPool.Spawn(twin), ObjectPool.Spawn(twin));
+
+		var coin = Prefab("Coin");
+		ObjectPool.ObjectToPool(coin, 1);
+		ObjectPool.Spawn(coin);
+		Assert.Equal("Coin", ObjectPool.Spawn(coin).name);
+	}
+
+	[Fact]
 	public void Helpers_LinesStacksVectorsAndRecycledCells_WorkAsTheirCommentsState()
 	{
 		Assert.Equal(new Vector2(1, 1), LineUtils.LineIntersectionPoint(Vector2.zero, new Vector2(2, 2), new Vector2(0, 2), new Vector2(2, 0)));

@@ -24,6 +24,11 @@ namespace CalvaVan.Utils
         /// </summary>
         private readonly Dictionary<string, int> _stringToInstanceId = new Dictionary<string, int>();
         private readonly Dictionary<int, Stack<GameObject>> _instanceIdToPool = new Dictionary<int, Stack<GameObject>>();
+        /// <summary>
+        /// Every registered prefab by instance id, from the inspector list or ObjectToPool, so that
+        /// either kind of pool can grow.
+        /// </summary>
+        private readonly Dictionary<int, GameObject> _instanceIdToPrefab = new Dictionary<int, GameObject>();
         private readonly Dictionary<int, bool> _isInstanceIdParticle = new Dictionary<int, bool>();
         private readonly Dictionary<int, bool> _isInstanceIdRecyclingParticle = new Dictionary<int, bool>();
 
@@ -128,9 +133,10 @@ namespace CalvaVan.Utils
 
             // add to dictionaries
             _instanceIdToPool.Add(instanceId, new Stack<GameObject>());
-            // Two different prefabs with the same name would collide here, because the name is a
-            // dictionary key.
-            _stringToInstanceId.Add(prefab.name, instanceId);
+            _instanceIdToPrefab.Add(instanceId, prefab);
+            // Two different prefabs with the same name share the name key; the one registered last
+            // is found by name.
+            _stringToInstanceId[prefab.name] = instanceId;
 
             // The child lookup happens only when autoPlayParticle is set. Otherwise the prefab is
             // recorded as having no particle system.
@@ -187,7 +193,7 @@ namespace CalvaVan.Utils
                 }
                 else
                 {
-                    // Searches only the serialized Pools list for the prefab to copy.
+                    // Copies the prefab the pool was registered with.
                     GameObject original = GetObjectFromPool(objectInstanceId);
                     newObj = (GameObject)Instantiate(original);
                     newObj.name = original.name;
@@ -290,15 +296,7 @@ namespace CalvaVan.Utils
 
         private GameObject GetObjectFromPool(int instanceId)
         {
-            for (int i = 0; i < Pools.Count; i++)
-            {
-                if (Pools[i].Prefab.GetInstanceID() == instanceId)
-                {
-                    return Pools[i].Prefab;
-                }
-            }
-
-            return null;
+            return _instanceIdToPrefab[instanceId];
         }
 
 
@@ -309,6 +307,7 @@ namespace CalvaVan.Utils
         private void DestroyPools()
         {
             _instanceIdToPool.Clear();
+            _instanceIdToPrefab.Clear();
             _stringToInstanceId.Clear();
             _isInstanceIdParticle.Clear();
             _isInstanceIdRecyclingParticle.Clear();

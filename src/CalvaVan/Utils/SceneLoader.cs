@@ -123,6 +123,12 @@ namespace CalvaVan.Utils
         private IEnumerator LoadSceneRoutineAsync(string sceneName, LoadSceneMode mode, IPendingPromise promise)
         {
             var asyncOp = SceneManager.LoadSceneAsync(sceneName, mode);
+            // Unity gives no operation for a scene that is not in the build.
+            if (asyncOp == null)
+            {
+                promise.Reject(new Exception("Scene " + sceneName + " can't be loaded"));
+                yield break;
+            }
             // Activation is held back until loading reaches 0.9, where Unity pauses while
             // activation is disabled, and until AllowSceneActivation is true.
             asyncOp.allowSceneActivation = false;
@@ -185,8 +191,9 @@ namespace CalvaVan.Utils
             var promise = new Promise();
             promise.Catch(ex => Debug.LogErrorFormat("[SCENELOADER]\tError loading {0}: {1}", sceneName, ex.Message));
             promise.Finally(() => _pendingScenes.Remove(sceneName));
-            // The action runs before the promise is stored. If it resolves synchronously, Finally
-            // removes nothing and the settled promise stays cached.
+            // The action runs before the promise is stored. If it settles synchronously, as for a
+            // scene that can't be loaded, Finally removes nothing and the settled promise stays
+            // cached.
             initialAction(promise);
 
             _pendingScenes[sceneName] = promise;

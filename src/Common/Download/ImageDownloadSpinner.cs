@@ -22,7 +22,7 @@ namespace Common.Download
             return _downloader.Download(url);
         }
 
-        public IPromise<Texture2D> DownloadTo(string url, RawImage target)
+        public IPromise DownloadTo(string url, RawImage target)
         {
             target.enabled = false;
             return _downloader.Download(url)

@@ -79,6 +79,9 @@ namespace SeldeTra.BigBroccoliBashApp {
 			DOTween.Kill( "MrFloaty" );
 
 			_treeHeight = _treeStartHeight;
+			// The last round's cut is undone: the stub's top goes back to its start and the cut is level.
+			_lowerTrunkTop = 3;
+			_splitOffset = 0;
 
 			if ( _upperTrunk == null ) {
 				_upperTrunk = new TreeQuad( _trunkMaterial, "UpperTrunk", transform );

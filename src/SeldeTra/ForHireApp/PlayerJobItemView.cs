@@ -333,6 +333,9 @@ namespace SeldeTra.ForHireApp
             _jobDescription.gameObject.SetActive(page != JobPage.Completed && page != JobPage.RewardClaimed);
             _jobCompletion.gameObject.SetActive(page == JobPage.Completed || page == JobPage.RewardClaimed);
 
+            // A collapse still running from an earlier switch would show its page when it ends.
+            DOTween.Kill(_contentMaskLayoutElement);
+
             // Completed and claimed pages snap to their height with no collapse.
             if (page == JobPage.Completed || page == JobPage.RewardClaimed)
             {
@@ -340,7 +343,6 @@ namespace SeldeTra.ForHireApp
                 return;
             }
 
-            DOTween.Kill(_contentMaskLayoutElement);
             _contentMaskLayoutElement.DOPreferredSize(new Vector2(_contentMaskLayoutElement.preferredWidth, 0), _closeDuration)
                 .SetEase(_closeEasing)
                 .SetId(_contentMaskLayoutElement)

@@ -29,15 +29,18 @@ namespace SeldeTra.ForHireApp
             _completedTaskSignal = completedTaskSignal;
             _jobStartedSignal = jobStartedSignal;
             _characterMessageController = characterMessageController;
-            
+        }
+
+        /// <summary>
+        /// The handlers are added in OnEnable and removed in OnDisable, so they are on while the
+        /// object is enabled, again after each disable.
+        /// </summary>
+        private void OnEnable()
+        {
             _completedTaskSignal.Event += HandleTaskComplete;
             _jobStartedSignal.Event += HandleJobStarted;
         }
 
-        /// <summary>
-        /// The handlers are added in Construct but removed in OnDisable, so after a disable they
-        /// stay off even when the object is enabled again.
-        /// </summary>
         private void OnDisable()
         {
             _completedTaskSignal.Event -= HandleTaskComplete;

@@ -114,7 +114,7 @@ namespace SeldeTra.ShopApp
 			_overlayPageGroup.SetCurrentPage(_buyItemPage);
 			_itemPanel.BuyPanel().Then( buy => {
 				_buyPromise.Resolve(buy);
-			}).Done( buy => {
+			}).Done( () => {
 				_overlayPageGroup.HideAll();
 			});
 

@@ -135,21 +135,22 @@ namespace SeldeTra.ShopApp
 
         private void OnVideoAdSucces()
         {
-            // The button stays hidden while the credit request runs, and no handler restores it if
-            // that request never resolves.
+            // The button stays hidden while the credit request runs; a failed request shows it
+            // again, unless a cooldown error showed the countdown instead.
             _button.gameObject.SetActive(false);
 
             // The amount is a random value in the min-max range rounded to a step of 5, e.g. 150
             // to 250 gives values like 185 or 230.
             _backendService.GetCreditsFromAd(_minMaxAmount.RandomRange().RoundTo(5))
-                .Done(vo =>
+                .Then(vo =>
                 {
                     // The cooldown is stored only after the backend accepts the reward.
                     _cooldownController.SetCooldown(_id, _duration);
 
                     _countDown.gameObject.SetActive(true);
                     _countDown.SetCountdown(_duration);
-                });
+                })
+                .Catch(ex => SetCountState(_countDown.gameObject.activeSelf));
         }
     }
 }

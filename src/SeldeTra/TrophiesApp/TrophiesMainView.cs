@@ -120,6 +120,11 @@ namespace SeldeTra.TrophiesApp
 			_appView.blocksRaycasts = false;
 			_introView.blocksRaycasts = false;
 
+			// The last intro left the intro view faded out and moved toward the camera; a replay
+			// shows it again from depth 0.
+			_introView.alpha = 1;
+			_introView.transform.SetLocalPositionZ(0);
+
 			// The app view starts 400 units deeper and moves to z 0 while the intro moves toward
 			// the camera, over 1.6s in total.
 			_appView.transform.SetLocalPositionZ(_zoomIndexChange);

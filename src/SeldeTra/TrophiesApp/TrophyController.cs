@@ -186,15 +186,14 @@ namespace SeldeTra.TrophiesApp
     /// </summary>
     private void UpdateRunningTrophies(IEnumerable<Trophy> trophies)
     {
-      foreach (var trophy in trophies)
+      // A copy is enumerated, since UnlockTrophy removes the trophy from the running set.
+      foreach (var trophy in trophies.ToList())
       {
         var progress = _trophyCondition.GetProgress(trophy);
         if (progress >= 1)
         {
           UnlockTrophy(trophy);
-          // UnlockTrophy removes the trophy from the running set being enumerated, so iteration
-          // must stop here. Other trophies are evaluated on the next event.
-          return;
+          continue;
         }
 
         trophy.SetProgress(progress);

@@ -59,8 +59,7 @@ namespace SeldeTra.Tutorial
       }
 
       _progressPromise = new Promise();
-      // Cancellation rejects this promise, and the Catch turns that into a log message so Done
-      // does not raise it.
+      // Stop rejects this promise, and the Catch turns that into a log message.
       _progressPromise.Catch(ex => { Debug.Log("Tutorial cancelled"); });
       _progressPromise.Done();
 
@@ -72,6 +71,11 @@ namespace SeldeTra.Tutorial
     public void Stop()
     {
       CancelCurrentStep();	
+      // Rejects the promise Start returned, so whoever waits on it is not left waiting.
+      if (_progressPromise != null && _progressPromise.CurState == PromiseState.Pending)
+      {
+        _progressPromise.Reject(new Exception("Cancelled tutorial " + GetType().Name));
+      }
       IsStopped = true;
     }
     
@@ -137,7 +141,10 @@ namespace SeldeTra.Tutorial
       {
         return Promise.Resolved();
       }
-      return _characterMessageController.ShowDialogues(dialogues);
+      // A step promise, so Stop rejects it; dialogues tapped away after that finish nothing.
+      var p = GetStepPromise();
+      _characterMessageController.ShowDialogues(dialogues).Done(() => { if (p.CurState == PromiseState.Pending) p.Resolve(); });
+      return p;
     }
 
     private void CompleteStep()

@@ -148,6 +148,7 @@ namespace SeldeTra.Tutorial
         private void StopTutorial()
         {
             _contentUpdatedSignal.Event -= HandleContentUpdated;
+            _loggedOutSignal.Event -= StopTutorial;
             StopTutorialStages();
         }
 

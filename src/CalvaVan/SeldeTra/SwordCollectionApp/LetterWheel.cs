@@ -76,8 +76,9 @@ namespace CalvaVan.SeldeTra.SwordCollectionApp
 			{
 				float deltaTime = Time.unscaledDeltaTime;
 				// Smooths the per-frame drag into degrees per second; e.g. 4 degrees in a 1/60 s
-				// frame feeds 240 into the lerp at weight 8/60.
-				_velocity = Mathf.Lerp(_velocity, _delta / deltaTime, deltaTime * 8f);
+				// frame feeds 240 into the lerp at weight 8/60. Negated like the turn in OnDrag, so
+				// the velocity has the sign of the wheel's own rotation.
+				_velocity = Mathf.Lerp(_velocity, -_delta / deltaTime, deltaTime * 8f);
 				// Reset so a frame with no drag event counts as zero movement rather than
 				// repeating the last delta.
 				_delta = 0f;
